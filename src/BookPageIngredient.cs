@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BookPageIngredient {
+    public RectTransform IngredientName;
+    public RectTransform IngredientImage;
+
+    public SpellIngredient SpellIngredient;
+}
