@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using System.IO;
 using DG.Tweening;
-using DG.Tweening.Plugins.Core.PathCore;
 
 public class Board : MonoBehaviour
 {
@@ -1483,7 +1482,7 @@ public class Board : MonoBehaviour
 	public bool HaveMovementsAvailable()
 	{
 		// Free mode never runs out of moves.
-		return ((Main.main.player.SaveData.GameMode == GameMode.gmFree) | (board.Info.MovementsLimit - board.Statistics.Movements > 0));
+		return ((Main.main.player.SaveData.GameMode == GameMode.gmRelaxed) | (board.Info.MovementsLimit - board.Statistics.Movements > 0));
 	}
 
 	public bool EstaTudoRealmenteParado()

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Universal.Scripts;
 
 [Serializable]
 public class BoardObjective

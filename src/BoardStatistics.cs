@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using SimpleJSON;
-using Soomla.Store;
-using Universal.Scripts;
 
 [Serializable]
 public class BoardStatistics

@@ -479,7 +479,7 @@ public class BoardTab : MonoBehaviour {
 
 
 		// A trapped token is spawned as a plain token first and then given its trap pattern.
-		if ( _save.PresoPattern != PresoPattern.None ) {
+		if ( _save.PresoPattern != TabObstacle.None ) {
 			SpawnToken( false, TipoToken.Token, null );
 			Token.PresoPattern = _save.PresoPattern;
 		}

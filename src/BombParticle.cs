@@ -56,7 +56,7 @@ public class BombParticle : MonoBehaviour {
 
             // Free plain tokens burn; others try to break what they hold and are killed only if
             // nothing broke.
-            if ( Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == PresoPattern.None ) {
+            if ( Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TabObstacle.None ) {
                 Token.Burn();
             } else if ( Token.Anexasdoem != null ) {
                 if ( !Token.Anexasdoem.QuebraSeTiverAlgo() )

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 public class HelpBonusPowerUp : MonoBehaviour {
 
@@ -18,9 +17,9 @@ public class HelpBonusPowerUp : MonoBehaviour {
     {
         foreach (Token t in Board.board.TokenList)
         {
-            // This relies on the enum order: MagicWand and every value after it count as special
+            // This relies on the enum order: PowerUp01 and every value after it count as special
             // pieces.
-            if (t.Info.TipoToken >= TypeToken.MagicWand)
+            if (t.Info.TipoToken >= TipoToken.PowerUp01)
             {
                 // Moves special pieces onto the UIGlobal layer so they show in front of the help
                 // overlay.
@@ -46,7 +45,7 @@ public class HelpBonusPowerUp : MonoBehaviour {
     {
         foreach (Token t in Board.board.TokenList)
         {
-            if (t.Info.TipoToken >= TypeToken.MagicWand)
+            if (t.Info.TipoToken >= TipoToken.PowerUp01)
             {
                 t.gameObject.layer = LayerMask.NameToLayer("Board");
                 foreach (Transform child in t.transform.GetComponentsInChildren<Transform>())

@@ -6,7 +6,6 @@ using DG.Tweening;
 using DigitalRuby.ThunderAndLightning;
 using PathologicalGames;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;

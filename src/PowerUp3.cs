@@ -23,7 +23,7 @@ public class PowerUp3 : MonoBehaviour
         {
             UltimoMatou = Token.Anexasdoem;
 
-            if (Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == PresoPattern.livre)
+            if (Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TabObstacle.None)
             {
                 // Free plain tokens fade over 1 second and are removed; anything else is broken
                 // through the tab or killed directly.

@@ -1246,7 +1246,7 @@ public class Token : MonoBehaviour {
 		}
 	}
 
-	public bool CombinaCom(Token[] boardTokens){
+	public bool CombinaCom(params Token[] boardTokens){
 		foreach(Token tok in boardTokens){
 			if(!tok || tok.Info.TipoToken!=TipoToken.Token || tok.TokenID!=TokenID){
 				return false;

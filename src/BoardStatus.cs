@@ -1,0 +1,8 @@
+public enum BoardStatus
+{
+    bsShowing,
+    bsPlaying,
+    bsCompletedWaitFinish,
+    bsCompleted,
+    bsNotCompleted
+}

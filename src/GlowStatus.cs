@@ -1,0 +1,5 @@
+public enum GlowStatus
+{
+    Indo,
+    Vindo
+}

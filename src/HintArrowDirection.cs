@@ -1,0 +1,7 @@
+public enum HintArrowDirection
+{
+    Left,
+    Right,
+    Up,
+    Down
+}

@@ -1,0 +1,9 @@
+public enum Publisher
+{
+    GarriTix,
+    IOS,
+    AndroidGoogle,
+    WindowsStore,
+    MacAppStore,
+    MacGameStore
+}

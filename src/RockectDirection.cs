@@ -1,0 +1,7 @@
+public enum RockectDirection
+{
+    Left,
+    Right,
+    Up,
+    Down
+}

@@ -1,0 +1,5 @@
+public enum ShowDialogEffect
+{
+    Fade,
+    Move
+}

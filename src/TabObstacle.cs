@@ -1,0 +1,5 @@
+public enum TabObstacle
+{
+    None,
+    Web
+}
