@@ -12,6 +12,7 @@ namespace UnityEngine
     {
         internal class Timer { public float at; public Action action; public MonoBehaviour owner; public string method; }
         internal static List<GameObject> objects = new List<GameObject>();
+        public static IEnumerable<GameObject> Objects { get { return objects.ToArray(); } }
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static List<Object> pendingDestroy = new List<Object>();
         internal static List<Timer> timers = new List<Timer>();

@@ -52,6 +52,9 @@ namespace UnityEngine
             release.Clear();
             for (int i = 0; i < 3; i++) { mouseDown[i] = mouseUp[i] = false; }
         }
+        static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+        public static bool GetKey(string name) { return GetKey(Key(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
         public static bool GetKey(KeyCode k) { return held.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
         public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
@@ -167,19 +170,24 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
     }
-    public class ParticleSystem : Component
+    public class ParticleSystem : MonoBehaviour
     {
-        public bool isPlaying;
-        public int particleCount { get { return isPlaying ? 1 : 0; } }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public bool isPlaying, playOnAwake = true, loop;
+        public float duration = 1;
+        float startTime;
+        void OnEnable() { if (playOnAwake) Play(); }
+        public int particleCount { get { return IsAlive() ? 1 : 0; } }
+        public bool IsAlive(bool withChildren = true) { return isPlaying && (loop || Time.time - startTime < duration); }
+        public void Play() { isPlaying = true; startTime = Time.time; }
+        public void Stop(bool withChildren = true) { isPlaying = false; }
     }
     public class ParticleSystemRenderer : Renderer { }
+    public class MeshRenderer : Renderer { }
     public class Animator : Behaviour
     {
         public string state = "";
         public Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        public void Play(string name) { state = name; }
+        public void Play(string name, int layer = -1, float normalizedTime = 0) { state = name; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool b; return bools.TryGetValue(name, out b) && b; }
     }

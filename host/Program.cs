@@ -1,0 +1,191 @@
+// The program's start, in place of the Unity player: registers the scenes and prefabs that the
+// builders make in code, boots the first scene, runs the frame loop and reads typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class GameHost
+{
+    public const float Frame = 0.02f;
+    public static TextWriter Out = Console.Out;
+    public static Dictionary<string, string> Settings = new Dictionary<string, string>();
+    static Dictionary<FieldInfo, Func<object>> initial;
+
+    /// Resets every static of the game's and the stand-ins' types, registers the scenes, and
+    /// loads the first one, as a new process would.
+    public static void Boot(params string[] args)
+    {
+        ResetStatics();
+        Engine.Logged += s => Out.WriteLine(s);
+        Settings = new Dictionary<string, string>();
+        int seed = 1;
+        foreach (var a in args)
+        {
+            var kv = a.Split(new[] { '=' }, 2);
+            if (kv.Length < 2) continue;
+            if (kv[0] == "seed") seed = int.Parse(kv[1]);
+            else Settings[kv[0]] = kv[1];
+        }
+        UnityEngine.Random.InitState(seed);
+        Scenes.Register();
+        Engine.LoadSceneNow("mainmenu");
+        Tick(Frame);
+    }
+
+    static void ResetStatics()
+    {
+        var assemblies = new[] { typeof(Main).Assembly, typeof(Engine).Assembly, typeof(GameHost).Assembly };
+        if (initial == null)
+        {
+            initial = new Dictionary<FieldInfo, Func<object>>();
+            foreach (var t in assemblies.SelectMany(a => a.GetTypes()))
+            {
+                if (t.ContainsGenericParameters) continue;
+                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsLiteral || f.IsInitOnly) continue;
+                    object v;
+                    try { v = f.GetValue(null); } catch { continue; }
+                    var type = v == null ? null : v.GetType();
+                    if (v is System.Collections.ICollection && type.GetConstructor(Type.EmptyTypes) != null)
+                        initial[f] = () => Activator.CreateInstance(type);
+                    else initial[f] = () => v;
+                }
+            }
+        }
+        foreach (var p in initial) p.Key.SetValue(null, p.Value());
+        Engine.Reset();
+    }
+
+    /// Runs game time in frames of 0.02 s.
+    public static void Tick(float seconds)
+    {
+        for (float t = 0; t < seconds - 1e-4f && !Engine.QuitRequested; t += Frame) Engine.Tick(Frame);
+    }
+
+    public static void Main(string[] args)
+    {
+        Boot(args);
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            if (!Execute(line)) break;
+    }
+
+    /// Runs one typed command; false when the program ends.
+    public static bool Execute(string line)
+    {
+        var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return true;
+        string arg = parts.Length > 1 ? parts[1] : null;
+        switch (parts[0])
+        {
+            case "quit": return false;
+            case "wait": Tick(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+            case "key":
+                Input.Pending = () => Input.Press(arg.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray());
+                Tick(Frame);
+                Tick(Frame);
+                break;
+            case "click": Act(arg, go => Click(go)); break;
+            case "type":
+                Act(arg, go =>
+                {
+                    var field = go.GetComponent<InputField>();
+                    if (field == null || !field.Type(parts.Length > 2 ? parts[2] : "")) Out.WriteLine("type: " + arg + " takes no text");
+                });
+                break;
+            case "drag":
+                var from = FindObject(arg);
+                var to = parts.Length > 2 ? FindObject(parts[2]) : null;
+                if (from == null || to == null) { Out.WriteLine("drag: not found"); break; }
+                Input.Pending = () => EventSystem.Pointer(from, from.transform.position, true);
+                Tick(Frame);
+                Input.Pending = () => EventSystem.Pointer(to, to.transform.position, true);
+                Tick(Frame);
+                Input.Pending = () => EventSystem.Pointer(to, to.transform.position, false);
+                Tick(Frame);
+                break;
+            case "look":
+                if (arg == null) foreach (var root in Roots()) Look(root.transform, 0);
+                else { var go = FindObject(arg); if (go == null) Out.WriteLine("look: " + arg + " not found"); else Look(go.transform, 0); }
+                break;
+            case "load": Engine.LoadScene(arg, false); Tick(Frame); break;
+            default: Out.WriteLine("Commands: wait S | key NAME[+NAME] | click NAME | type NAME TEXT | drag NAME NAME | look [NAME] | load SCENE | quit"); break;
+        }
+        return !Engine.QuitRequested;
+    }
+
+    static void Act(string name, Action<GameObject> action)
+    {
+        var go = FindObject(name);
+        if (go == null) { Out.WriteLine(name + " not found"); return; }
+        Input.Pending = () => action(go);
+        Tick(Frame);
+    }
+
+    static void Click(GameObject go)
+    {
+        if (go.transform is RectTransform)
+        {
+            if (!EventSystem.Click(go)) Out.WriteLine("click " + go.name + ": not taken (input blocked or not clickable)");
+            return;
+        }
+        // A board object: the pointer leaves the UI, then the mouse messages reach it.
+        EventSystem.Pointer(null, go.transform.position, true);
+        foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, "OnMouseDown", null);
+        EventSystem.Pointer(null, go.transform.position, false);
+        foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, "OnMouseUp", null);
+    }
+
+    static IEnumerable<GameObject> Roots()
+    {
+        return Engine.Objects.Where(g => g.transform.parent == null && g.activeInHierarchy);
+    }
+
+    /// An active object by name, or by a path of names from a root.
+    public static GameObject FindObject(string name)
+    {
+        foreach (var root in Roots())
+        {
+            var t = Search(root.transform, name);
+            if (t != null) return t.gameObject;
+        }
+        return null;
+    }
+    static Transform Search(Transform t, string name)
+    {
+        if (!t.gameObject.activeInHierarchy) return null;
+        if (t.name == name) return t;
+        if (name.Contains('/') && name.StartsWith(t.name + "/")) { var f = t.Find(name.Substring(t.name.Length + 1)); if (f != null && f.gameObject.activeInHierarchy) return f; }
+        foreach (Transform c in t) { var r = Search(c, name); if (r != null) return r; }
+        return null;
+    }
+
+    static void Look(Transform t, int depth)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        var info = new List<string>();
+        foreach (var c in t.GetComponents<Component>())
+        {
+            if (c is TMP_Text text && text.text != "") info.Add("\"" + text.text + "\"");
+            else if (c is Toggle tg) info.Add(tg.isOn ? "[on]" : "[off]");
+            else if (c is Slider sl) info.Add("value=" + sl.value.ToString(CultureInfo.InvariantCulture));
+            else if (c is InputField inf) info.Add("input=\"" + inf.text + "\"");
+            else if (c is Image im && im.sprite != null) info.Add("sprite=" + im.sprite.name);
+            else if (c is SpriteRenderer sr && sr.sprite != null) info.Add("sprite=" + sr.sprite.name);
+            else if (c is tk2dBaseSprite tk && tk.CurrentSprite.name != "") info.Add("sprite=" + tk.CurrentSprite.name);
+            else if (c is Button b && !b.interactable) info.Add("(disabled)");
+            if (c is BoardTab bt) info.Add("col=" + bt.Coluna + " row=" + bt.Linha);
+            if (c is Token tok && tok.Anexasdoem != null) info.Add("col=" + tok.Anexasdoem.Coluna + " row=" + tok.Anexasdoem.Linha);
+        }
+        Out.WriteLine(new string(' ', depth * 2) + t.name + (info.Count > 0 ? " " + string.Join(" ", info) : ""));
+        foreach (Transform c in t) Look(c, depth + 1);
+    }
+}
