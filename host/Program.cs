@@ -47,7 +47,7 @@ public static class GameHost
             initial = new Dictionary<FieldInfo, Func<object>>();
             foreach (var t in assemblies.SelectMany(a => a.GetTypes()))
             {
-                if (t.ContainsGenericParameters) continue;
+                if (t.ContainsGenericParameters || t == typeof(GameHost)) continue;
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsLiteral || f.IsInitOnly) continue;
@@ -112,12 +112,32 @@ public static class GameHost
                 Input.Pending = () => EventSystem.Pointer(to, to.transform.position, false);
                 Tick(Frame);
                 break;
+            case "move":
+                var at = new Vector2(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(parts.Length > 2 ? parts[2] : "0", CultureInfo.InvariantCulture));
+                Input.Pending = () => EventSystem.Pointer(null, at, false);
+                Tick(Frame);
+                break;
+            case "slide":
+                Act(arg, go =>
+                {
+                    var s = go.GetComponent<Slider>();
+                    Vector2 p = go.transform.position;
+                    if (s == null || !EventSystem.Pointer(go, p, true) || !s.IsInteractable()) Out.WriteLine("slide: " + arg + " not taken");
+                    else s.value = float.Parse(parts.Length > 2 ? parts[2] : "0", CultureInfo.InvariantCulture);
+                    EventSystem.Pointer(go, p, false);
+                });
+                break;
+            case "focus":
+                foreach (var mb in Engine.Objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(m => m.isActiveAndEnabled).ToArray())
+                    Engine.Call(mb, "OnApplicationFocus", arg != "off");
+                Tick(Frame);
+                break;
             case "look":
                 if (arg == null) foreach (var root in Roots()) Look(root.transform, 0);
                 else { var go = FindObject(arg); if (go == null) Out.WriteLine("look: " + arg + " not found"); else Look(go.transform, 0); }
                 break;
             case "load": Engine.LoadScene(arg, false); Tick(Frame); break;
-            default: Out.WriteLine("Commands: wait S | key NAME[+NAME] | click NAME | type NAME TEXT | drag NAME NAME | look [NAME] | load SCENE | quit"); break;
+            default: Out.WriteLine("Commands: wait S | key NAME[+NAME] | click NAME | type NAME TEXT | drag NAME NAME | move X Y | slide NAME VALUE | focus on|off | look [NAME] | load SCENE | quit"); break;
         }
         return !Engine.QuitRequested;
     }

@@ -26,8 +26,8 @@ public static partial class Scenes
             m.Invoke(null, null);
     }
 
-    /// The Main object: Main and MainConfig with the two canvases, BlackFront and BuildVersion,
-    /// its MainConfig values set as a build has them (the host's Field=value).
+    // The Main object: Main and MainConfig with the two canvases, BlackFront and BuildVersion,
+    // its MainConfig values set as a build has them (the host's Field=value).
     static void MainObject()
     {
         var go = Go("Main");
@@ -89,8 +89,7 @@ public static partial class Scenes
         mp.ToggleGroup = mp.Background.Add<ToggleGroup>();
         for (int i = 0; i < 5; i++)
         {
-            var t = Tgl("Player" + (i + 1), mp.Background.transform, mp, "SetSelectedIndex", mp.ToggleGroup);
-            t.onValueChanged.persistentCalls.Clear();
+            var t = Tgl("Player" + (i + 1), mp.Background.transform, null, null, mp.ToggleGroup);
             t.onValueChanged.AddPersistentListener(mp, "SetSelectedIndex", i);
             Label("ButtonLabel", t.transform);
             mp.PlayersList.Add(t);
@@ -105,7 +104,7 @@ public static partial class Scenes
         mp.deleteplayertext = Label("deleteplayertext", delete.transform);
     }
 
-    /// A dialog prefab whose buttons call its own script: the first is OK, the last Escape.
+    // A dialog prefab whose buttons call its own script: the first is OK, the last Escape.
     static GameObject Form<T>(string name, params string[] handlers) where T : MonoBehaviour
     {
         var go = Ui(name);
