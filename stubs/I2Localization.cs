@@ -116,6 +116,7 @@ namespace I2.Loc
         {
             if (initialized) return;
             initialized = true;
+            sources.Clear(); missing.Clear(); // a new boot (the host resets initialized) starts afresh
             var source = new LanguageSource();
             var csv = Resources.Load(ResourcePath) as TextAsset;
             if (csv != null) source.Import_CSV(string.Empty, csv.text, eSpreadsheetUpdateMode.Replace);

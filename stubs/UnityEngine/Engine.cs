@@ -251,17 +251,18 @@ namespace UnityEngine
         }
         static void EndOfFrame()
         {
-            while (pendingDestroy.Count > 0)
-            {
-                var list = pendingDestroy.ToArray(); pendingDestroy.Clear();
-                foreach (var o in list) DestroyNow(o);
-            }
+            // Scenes first: an object that destroys itself in Awake (a duplicate Main) is gone before any Start.
             foreach (var p in pendingScenes.ToArray())
             {
                 if (p.op != null && !p.op.allowSceneActivation) continue;
                 pendingScenes.Remove(p);
                 LoadNow(p.name, p.additive);
                 if (p.op != null) { p.op.progress = 1; p.op.isDone = true; }
+            }
+            while (pendingDestroy.Count > 0)
+            {
+                var list = pendingDestroy.ToArray(); pendingDestroy.Clear();
+                foreach (var o in list) DestroyNow(o);
             }
         }
 

@@ -20,6 +20,7 @@ namespace UnityEngine
         static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), release = new HashSet<KeyCode>();
         static bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3], mouseRelease = new bool[3];
         public static Vector3 mousePosition;
+        static Vector3 lastMouse;
         public static int touchCount { get { return 0; } }
         /// Set by the host or a test: the frame loop runs these once, after FixedUpdate and before Update.
         public static Action Pending;
@@ -27,7 +28,7 @@ namespace UnityEngine
         {
             held.Clear(); down.Clear(); up.Clear(); release.Clear();
             mouse = new bool[3]; mouseDown = new bool[3]; mouseUp = new bool[3]; mouseRelease = new bool[3];
-            mousePosition = Vector3.zero; Pending = null;
+            mousePosition = lastMouse = Vector3.zero; Pending = null;
         }
         /// Presses keys for one frame; they are released at the next one.
         public static void Press(params KeyCode[] keys)
@@ -51,6 +52,7 @@ namespace UnityEngine
             foreach (var k in release) { held.Remove(k); up.Add(k); }
             release.Clear();
             for (int i = 0; i < 3; i++) { mouseDown[i] = mouseUp[i] = false; }
+            lastMouse = mousePosition;
         }
         static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
         public static bool GetKey(string name) { return GetKey(Key(name)); }
@@ -62,7 +64,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int b) { return mouse[b]; }
         public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
         public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
-        public static float GetAxis(string axis) { return 0; }
+        // "Mouse X"/"Mouse Y": the pointer's move since the last frame; other axes rest at 0.
+        public static float GetAxis(string axis) { return axis == "Mouse X" ? mousePosition.x - lastMouse.x : axis == "Mouse Y" ? mousePosition.y - lastMouse.y : 0; }
     }
 
     public static class Application
