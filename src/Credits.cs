@@ -43,6 +43,8 @@ public class Credits : MonoBehaviour {
         }
     }
 
+    void OnDisable() { DOTween.KillAll(); }
+
     private static void Completed()
     {
         

@@ -172,6 +172,7 @@ public class Map : MonoBehaviour
              Main.main.player.SaveData.Level >= 15 )
         {
             Loading.instance.LoadLevel("paywall", true);
+            return;
         }
 
         // Progress is saved before the fade starts, so the level scene reads the current map
