@@ -50,17 +50,19 @@ public static class GameHost
                 if (t.ContainsGenericParameters || t == typeof(GameHost)) continue;
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsLiteral || f.IsInitOnly) continue;
+                    if (f.IsLiteral) continue;
                     object v;
                     try { v = f.GetValue(null); } catch { continue; }
                     var type = v == null ? null : v.GetType();
+                    var clear = type == null || type.IsArray ? null : type.GetMethod("Clear", Type.EmptyTypes);
+                    if (f.IsInitOnly) { if (v is System.Collections.ICollection && clear != null) initial[f] = () => { clear.Invoke(v, null); return v; }; continue; }
                     if (v is System.Collections.ICollection && type.GetConstructor(Type.EmptyTypes) != null)
                         initial[f] = () => Activator.CreateInstance(type);
                     else initial[f] = () => v;
                 }
             }
         }
-        foreach (var p in initial) p.Key.SetValue(null, p.Value());
+        foreach (var p in initial) { var v = p.Value(); if (!p.Key.IsInitOnly) p.Key.SetValue(null, v); }
         Engine.Reset();
     }
 
@@ -93,7 +95,10 @@ public static class GameHost
                 Tick(Frame);
                 Tick(Frame);
                 break;
-            case "click": Act(arg, go => Click(go)); break;
+            case "click":
+                Act(arg, go => { if (parts.Length > 2) Input.Press(parts[2].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray()); Click(go); });
+                if (release != null) { Input.Pending = release; release = null; Tick(Frame); }
+                break;
             case "type":
                 Act(arg, go =>
                 {
@@ -105,6 +110,17 @@ public static class GameHost
                 var from = FindObject(arg);
                 var to = parts.Length > 2 ? FindObject(parts[2]) : null;
                 if (from == null || to == null) { Out.WriteLine("drag: not found"); break; }
+                if (!(from.transform is RectTransform))
+                {
+                    // Board objects: press on one, move onto the other with the button held, let go.
+                    Act(arg, go => Click(go));
+                    release = null;
+                    Input.Pending = () => { EventSystem.Pointer(null, to.transform.position, true); Mouse(from, "OnMouseExit"); hovered = to; Mouse(to, "OnMouseEnter"); };
+                    Tick(Frame);
+                    Input.Pending = () => { EventSystem.Pointer(null, to.transform.position, false); Mouse(from, "OnMouseUp"); };
+                    Tick(Frame);
+                    break;
+                }
                 Input.Pending = () => EventSystem.Pointer(from, from.transform.position, true);
                 Tick(Frame);
                 Input.Pending = () => EventSystem.Pointer(to, to.transform.position, true);
@@ -137,7 +153,7 @@ public static class GameHost
                 else { var go = FindObject(arg); if (go == null) Out.WriteLine("look: " + arg + " not found"); else Look(go.transform, 0); }
                 break;
             case "load": Engine.LoadScene(arg, false); Tick(Frame); break;
-            default: Out.WriteLine("Commands: wait S | key NAME[+NAME] | click NAME | type NAME TEXT | drag NAME NAME | move X Y | slide NAME VALUE | focus on|off | look [NAME] | load SCENE | quit"); break;
+            default: Out.WriteLine("Commands: wait S | key NAME[+NAME] | click NAME [KEY+KEY] | type NAME TEXT | drag NAME NAME | move X Y | slide NAME VALUE | focus on|off | look [NAME] | load SCENE | quit"); break;
         }
         return !Engine.QuitRequested;
     }
@@ -157,11 +173,20 @@ public static class GameHost
             if (!EventSystem.Click(go)) Out.WriteLine("click " + go.name + ": not taken (input blocked or not clickable)");
             return;
         }
-        // A board object: the pointer leaves the UI, then the mouse messages reach it.
-        EventSystem.Pointer(null, go.transform.position, true);
-        foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, "OnMouseDown", null);
-        EventSystem.Pointer(null, go.transform.position, false);
-        foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, "OnMouseUp", null);
+        // A board object: the pointer leaves the UI and moves onto it (OnMouseExit from the last one,
+        // OnMouseEnter), presses it through this frame's Update (OnMouseDown), and lets go at the next.
+        Vector2 p = go.transform.position;
+        EventSystem.Pointer(null, p, false);
+        if (hovered != go) { if (hovered != null) Mouse(hovered, "OnMouseExit"); hovered = go; Mouse(go, "OnMouseEnter"); }
+        EventSystem.Pointer(null, p, true);
+        Mouse(go, "OnMouseDown");
+        release = () => { EventSystem.Pointer(null, p, false); Mouse(go, "OnMouseUp"); };
+    }
+    static Action release;
+    static GameObject hovered;
+    static void Mouse(GameObject go, string message)
+    {
+        foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, null);
     }
 
     static IEnumerable<GameObject> Roots()

@@ -128,9 +128,9 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        static readonly List<Tween> tweens = new List<Tween>();
+        static List<Tween> tweens = new List<Tween>();
         static int frame;
-        // Engine.Reset (a new boot) clears Engine.Updating and restarts the frame count: the old tweens go too.
+        // A new boot (Engine.Reset, and the host resetting statics, which gives a new list) drops the old tweens.
         static List<Tween> All { get { if (Time.frameCount < frame) tweens.Clear(); frame = Time.frameCount; return tweens; } }
 
         internal static T Add<T>(T t) where T : Tween

@@ -41,7 +41,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); timers.Clear(); coroutines.Clear();
             built.Clear(); scenes.Clear(); sceneOrder.Clear(); assets.Clear(); loadedAssets.Clear(); pendingScenes.Clear();
             building = 0; buildingAsset = false; fixedTime = 0; CurrentScene = ""; QuitRequested = false;
-            Exceptions.Clear(); Updating = null;
+            Exceptions.Clear(); Updating = null; touching.Clear();
             Time.time = Time.deltaTime = Time.unscaledTime = 0; Time.timeScale = 1; Time.frameCount = 0;
             Input.Reset();
         }
@@ -238,7 +238,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             RunStarts();
             fixedTime += Time.deltaTime;
-            while (fixedTime >= Time.fixedDeltaTime) { fixedTime -= Time.fixedDeltaTime; ForEachLive("FixedUpdate", mb => mb.started); }
+            while (fixedTime >= Time.fixedDeltaTime) { fixedTime -= Time.fixedDeltaTime; ForEachLive("FixedUpdate", mb => mb.started); Triggers(); }
             Input.Dispatch();
             ForEachLive("Update", mb => mb.started);
             foreach (var t in timers.Where(t => t.at <= Time.time).ToArray()) { timers.Remove(t); Guard(t.action); }
@@ -249,6 +249,40 @@ namespace UnityEngine
             EndOfFrame();
             Input.EndFrame();
         }
+        // Colliders are boxes of size × lossyScale around their object's position.
+        static IEnumerable<Collider> Colliders()
+        {
+            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToArray();
+        }
+        static Vector3 Size(Collider a) { var l = a.transform.lossyScale; return new Vector3(Math.Abs(a.size.x * l.x), Math.Abs(a.size.y * l.y), Math.Abs(a.size.z * l.z)); }
+        // Whether a's box and b's box overlap.
+        static bool Overlap(Collider a, Collider b)
+        {
+            Vector3 c = a.transform.position, d = b.transform.position, s = (Size(a) + Size(b)) * 0.5f;
+            return Math.Abs(d.x - c.x) <= s.x && Math.Abs(d.y - c.y) <= s.y && Math.Abs(d.z - c.z) <= s.z;
+        }
+        static void Send(GameObject go, string message, object arg = null)
+        {
+            foreach (var mb in go.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Call(mb, message, arg);
+        }
+        // Trigger overlaps, each fixed step: OnTriggerEnter(other) to both sides when a trigger
+        // collider starts to overlap a non-trigger one.
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static void Triggers()
+        {
+            var all = Colliders();
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (var t in all.Where(c => c.isTrigger))
+                foreach (var o in all.Where(c => !c.isTrigger && c.gameObject != t.gameObject && Overlap(t, c)))
+                {
+                    now.Add((t, o));
+                    if (touching.Contains((t, o))) continue;
+                    if (t && o) Send(t.gameObject, "OnTriggerEnter", o);
+                    if (t && o) Send(o.gameObject, "OnTriggerEnter", t);
+                }
+            touching = now;
+        }
+
         static void EndOfFrame()
         {
             // Scenes first: an object that destroys itself in Awake (a duplicate Main) is gone before any Start.
