@@ -21,28 +21,28 @@ public static partial class Scenes
         for (int i = 1; i <= 6; i++) { var n = "bk" + i; Engine.RegisterAsset("Prefabs/Backgrounds/" + n, () => Go(n)); }
         Engine.RegisterAsset("BoardItems/Tab", TabPrefab);
         Engine.RegisterAsset("BoardItems/Token", TokenPrefab);
-        Engine.RegisterAsset("BoardItems/BonusPowerUp", () => Item<BonusPowerUp>("BonusPowerUp").gameObject.Also(g => g.Add<tk2dSprite>()));
+        Engine.RegisterAsset("BoardItems/BonusPowerUp", () => PoolItem<BonusPowerUp>("BonusPowerUp").gameObject.Also(g => g.Add<tk2dSprite>()));
         Engine.RegisterAsset("BoardItems/Furacao", () => Go("Furacao").Also(g => { g.Add<SpriteRenderer>(); Go("Particles", g.transform).Add<ParticleSystem>().loop = true; }));
-        Engine.RegisterAsset("BoardItems/GoldTokenFound", () => Item<GoldTokenFound>("GoldTokenFound").Also(g => { g.Gold = Sprite("gold"); g.Metal = Sprite("metal"); g.gameObject.Add<SpriteRenderer>(); }).gameObject);
-        Engine.RegisterAsset("BoardItems/BombParticle", () => Item<BombParticle>("BombParticle").gameObject.Also(g => g.Add<ParticleSystem>()));
-        Engine.RegisterAsset("BoardItems/prefab_coinbonus", () => Item<CoinBonus>("prefab_coinbonus").Also(c => c.label = Label3D("label", c.transform)).gameObject);
-        Engine.RegisterAsset("BoardItems/prefab_coinuse", () => Item<CoinUse>("prefab_coinuse").Also(c => c.label = Label3D("label", c.transform)).gameObject);
-        Engine.RegisterAsset("BoardItems/prefab_score", () => Item<ScoreEffect>("prefab_score").Also(s =>
+        Engine.RegisterAsset("BoardItems/GoldTokenFound", () => PoolItem<GoldTokenFound>("GoldTokenFound").Also(g => { g.Gold = Sprite("gold"); g.Metal = Sprite("metal"); g.gameObject.Add<SpriteRenderer>(); }).gameObject);
+        Engine.RegisterAsset("BoardItems/BombParticle", () => PoolItem<BombParticle>("BombParticle").gameObject.Also(g => g.Add<ParticleSystem>()));
+        Engine.RegisterAsset("BoardItems/prefab_coinbonus", () => PoolItem<CoinBonus>("prefab_coinbonus").Also(c => c.label = Label3D("label", c.transform)).gameObject);
+        Engine.RegisterAsset("BoardItems/prefab_coinuse", () => PoolItem<CoinUse>("prefab_coinuse").Also(c => c.label = Label3D("label", c.transform)).gameObject);
+        Engine.RegisterAsset("BoardItems/prefab_score", () => PoolItem<ScoreEffect>("prefab_score").Also(s =>
         {
             s.label = Label3D("label", s.transform); s.label.gameObject.Add<MeshRenderer>();
             s.labelMultiplier = Label3D("labelMultiplier", s.transform); s.labelMultiplier.gameObject.Add<MeshRenderer>();
         }).gameObject);
-        Engine.RegisterAsset("BoardItems/ExplodePowerUp1Trail", () => Item<ExplodePowerUp01Trail>("ExplodePowerUp1Trail").gameObject);
-        Engine.RegisterAsset("BoardItems/WandParticle", () => Item<WandParticle>("WandParticle").gameObject.Also(g => g.Add<ParticleSystem>()));
-        Engine.RegisterAsset("BoardItems/Rocket", () => Item<PowerUp3>("Rocket").gameObject.Also(g => { var c = g.Add<BoxCollider>(); c.isTrigger = true; c.size = new Vector3(30, 30, 30); }));
+        Engine.RegisterAsset("BoardItems/ExplodePowerUp1Trail", () => PoolItem<ExplodePowerUp01Trail>("ExplodePowerUp1Trail").gameObject);
+        Engine.RegisterAsset("BoardItems/WandParticle", () => PoolItem<WandParticle>("WandParticle").gameObject.Also(g => g.Add<ParticleSystem>()));
+        Engine.RegisterAsset("BoardItems/Rocket", () => PoolItem<PowerUp3>("Rocket").gameObject.Also(g => { var c = g.Add<BoxCollider>(); c.isTrigger = true; c.size = new Vector3(30, 30, 30); }));
         Engine.RegisterAsset("BoardItems/LevelItemFound", () => Go("LevelItemFound").Also(g => g.Add<SpriteRenderer>()));
-        Engine.RegisterAsset("BoardItems/Teia", () => Item<Teia>("Teia").gameObject.Also(g => { g.Add<SpriteRenderer>(); g.transform.localScale = Vector3.one * 100; }));
+        Engine.RegisterAsset("BoardItems/Teia", () => PoolItem<Teia>("Teia").gameObject.Also(g => { g.Add<SpriteRenderer>(); g.transform.localScale = Vector3.one * 100; }));
         foreach (var n in PoolEffects.Concat(new[] { "TokenMatchEffect" }))
             Engine.RegisterAsset("BoardItems/" + n, () => Go(n).Also(g => { g.Add<ParticleSystem>(); g.Add<ParticleSystemRenderer>(); g.Add<TokenMatchScript>(); }));
     }
 
     static T Also<T>(this T o, System.Action<T> a) { a(o); return o; }
-    static T Item<T>(string name) where T : Component { return Go(name).Add<T>(); }
+    static T PoolItem<T>(string name) where T : Component { return Go(name).Add<T>(); }
 
     /// The "BoardItems" SpawnPool with its 26 prefabs; it registers itself in Awake.
     internal static SpawnPool BoardItemsPool()
@@ -176,7 +176,7 @@ public static partial class Scenes
         li.MovementsLeftLabelHelp = Label("MovementsLeftLabelHelp", li.PanelHelpMovements);
         li.PanelHelpCoin = Ui("PanelHelpCoin", canvas, false).Rt();
         li.labelCoinHelp = Label("labelCoinHelp", li.PanelHelpCoin);
-        li.labelNoValidMoves = Label("labelNoValidMoves", canvas, "novalidmoves", false);
+        li.labelNoValidMoves = Label("labelNoValidMoves", canvas, "No valid moves!", false);
         li.LevelStartText = Label("LevelStartText", canvas, "", false);
         li.LevelStartImage = Img("LevelStartImage", canvas, false);
         li.LevelStartImage.raycastTarget = false;
@@ -232,7 +232,7 @@ public static partial class Scenes
         var buy = Btn("btBuy", nomoves.transform, om, "Buy");
         om.btBuy = buy.Rt();
         om.Coin = Img("Coin", buy.transform).Rt();
-        om.NeedMoreCoins = Label("NeedMoreCoins", nomoves.transform, "needmorecoins", false).Rt();
+        om.NeedMoreCoins = Label("NeedMoreCoins", nomoves.transform, "Not enough coins", false).Rt();
         li.formNoMovesLeft.EscapeButton = Btn("btGiveUp", nomoves.transform, li, "BackToMap");
 
         li.formEvilForces = LevelDialog("formEvilForces", canvas, out var evil);
@@ -258,7 +258,7 @@ public static partial class Scenes
         up.labelPrice = Label("labelPrice", upGo.transform); up.labelLevel = Label("labelLevel", upGo.transform);
         up.Level1 = Ui("Level1", upGo.transform).Rt(); up.Level2 = Ui("Level2", upGo.transform).Rt(); up.Level3 = Ui("Level3", upGo.transform).Rt();
         up.Coin = Img("Coin", upBuy.transform).Rt();
-        up.NeedMoreCoins = Label("NeedMoreCoins", upGo.transform, "needmorecoins", false).Rt();
+        up.NeedMoreCoins = Label("NeedMoreCoins", upGo.transform, "Not enough coins", false).Rt();
         up.Raio = Go("Raio", upGo.transform).Add<LightningBoltShapeSphereScript>();
         up.Image = Img("Image", upGo.transform);
         Dlg(upGo, upBuy, Btn("btClose", upGo.transform, upGo.GetComponent<Dialog>() ?? upGo.Add<Dialog>(), "CloseDialog"));
