@@ -123,7 +123,8 @@ public static class GameHost
                 }
                 Input.Pending = () => EventSystem.Pointer(from, from.transform.position, true);
                 Tick(Frame);
-                Input.Pending = () => EventSystem.Pointer(to, to.transform.position, true);
+                // A UI drag onto a board object (a power-up onto a token) also moves the mouse onto it.
+                Input.Pending = () => { EventSystem.Pointer(to, to.transform.position, true); if (!(to.transform is RectTransform) && hovered != to) { if (hovered != null) Mouse(hovered, "OnMouseExit"); hovered = to; Mouse(to, "OnMouseEnter"); } };
                 Tick(Frame);
                 Input.Pending = () => EventSystem.Pointer(to, to.transform.position, false);
                 Tick(Frame);
