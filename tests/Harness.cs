@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// One fresh game through the host, with its own save folder, as a new process would have it.
-public class Game : IDisposable
+public class Game
 {
     public readonly string Home = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     public readonly StringWriter Output = new StringWriter();
@@ -17,6 +17,7 @@ public class Game : IDisposable
     public Game(Game earlier, params string[] args)
     {
         if (earlier != null) Home = earlier.Home;
+        else AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(Home, true);
         Directory.CreateDirectory(Home);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
         GameHost.Out = Output;
@@ -38,5 +39,4 @@ public class Game : IDisposable
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
     }
 
-    public void Dispose() { }
 }
