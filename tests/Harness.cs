@@ -24,6 +24,25 @@ public class Game
         GameHost.Boot(args);
     }
 
+    // A new game whose first player, Ann, has been created in challenge mode.
+    public static Game WithPlayer(params string[] args)
+    {
+        var game = new Game(args);
+        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
+        return game;
+    }
+
+    // Ann at the given level of the map, setup run on her save, then the level opened as Map.Play opens it.
+    public static Game AtLevel(int level, Action<PlayerSaveData> setup = null, params string[] args)
+    {
+        var game = WithPlayer(args);
+        var save = Main.main.player.SaveData;
+        save.Level = save.UnlockedLevel = level;
+        setup?.Invoke(save);
+        game.Do("load level", "wait 5");
+        return game;
+    }
+
     public string SaveFolder { get { return Main.main.MainConfig.SaveFolder; } }
 
     /// Runs typed commands and returns what they printed.

@@ -9,20 +9,8 @@ public class LevelTests
 {
     // A new player Ann in challenge mode, at the given level of the map, then the level opened as
     // Map.Play opens it; setup runs on the save data first.
-    static Game AtLevel(int level, Action<PlayerSaveData> setup = null, params string[] args)
-    {
-        var game = NewPlayer(args);
-        Save.Level = Save.UnlockedLevel = level;
-        setup?.Invoke(Save);
-        game.Do("load level", "wait 5");
-        return game;
-    }
-    static Game NewPlayer(params string[] args)
-    {
-        var game = new Game(args);
-        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
-        return game;
-    }
+    static Game AtLevel(int level, Action<PlayerSaveData> setup = null, params string[] args) { return Game.AtLevel(level, setup, args); }
+    static Game NewPlayer(params string[] args) { return Game.WithPlayer(args); }
     // Opens a level again from the main menu, so that the running level never sees the new number.
     static string Play(Game game, int level, params string[] then)
     {

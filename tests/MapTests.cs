@@ -12,8 +12,7 @@ public class MapTests
     // A new player Ann, saved with setup applied, then the game started again from that save.
     static Game Saved(Action<PlayerSaveData> setup = null, params string[] args)
     {
-        var game = new Game(args);
-        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
+        var game = Game.WithPlayer(args);
         setup?.Invoke(Main.main.player.SaveData);
         Main.main.Save();
         game = new Game(game, args);

@@ -7,9 +7,9 @@ public class SettingsTests
 {
     static Game Player(Game earlier = null, params string[] args)
     {
+        if (earlier == null) return Game.WithPlayer(args);
         var game = new Game(earlier, args);
-        if (earlier == null) game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
-        else game.Do("wait 3");
+        game.Do("wait 3");
         return game;
     }
 

@@ -13,13 +13,7 @@ public class SpecialTests
     // A new player Ann (hints off) at the given level, which is opened as the map opens it.
     static Game At(int level, Action<PlayerSaveData> setup = null, params string[] args)
     {
-        var game = new Game(args);
-        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
-        Save.Level = Save.UnlockedLevel = level;
-        Save.ShowHelp = false;
-        setup?.Invoke(Save);
-        game.Do("load level", "wait 5");
-        return game;
+        return Game.AtLevel(level, s => { s.ShowHelp = false; setup?.Invoke(s); }, args);
     }
 
     // The lowest tab of a column, where an ingredient falls out of the board.
