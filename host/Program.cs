@@ -91,12 +91,12 @@ public static class GameHost
             case "quit": return false;
             case "wait": Tick(float.Parse(arg, CultureInfo.InvariantCulture)); break;
             case "key":
-                Input.Pending = () => Input.Press(arg.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray());
+                Input.Pending = () => Input.Press(Keys(arg));
                 Tick(Frame);
                 Tick(Frame);
                 break;
             case "click":
-                Act(arg, go => { if (parts.Length > 2) Input.Press(parts[2].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray()); Click(go); });
+                Act(arg, go => { if (parts.Length > 2) Input.Press(Keys(parts[2])); Click(go); });
                 if (release != null) { Input.Pending = release; release = null; Tick(Frame); }
                 break;
             case "type":
@@ -115,7 +115,7 @@ public static class GameHost
                     // Board objects: press on one, move onto the other with the button held, let go.
                     Act(arg, go => Click(go));
                     release = null;
-                    Input.Pending = () => { EventSystem.Pointer(null, to.transform.position, true); Mouse(from, "OnMouseExit"); hovered = to; Mouse(to, "OnMouseEnter"); };
+                    Input.Pending = () => { EventSystem.Pointer(null, to.transform.position, true); Hover(to); };
                     Tick(Frame);
                     Input.Pending = () => { EventSystem.Pointer(null, to.transform.position, false); Mouse(from, "OnMouseUp"); };
                     Tick(Frame);
@@ -124,7 +124,7 @@ public static class GameHost
                 Input.Pending = () => EventSystem.Pointer(from, from.transform.position, true);
                 Tick(Frame);
                 // A UI drag onto a board object (a power-up onto a token) also moves the mouse onto it.
-                Input.Pending = () => { EventSystem.Pointer(to, to.transform.position, true); if (!(to.transform is RectTransform) && hovered != to) { if (hovered != null) Mouse(hovered, "OnMouseExit"); hovered = to; Mouse(to, "OnMouseEnter"); } };
+                Input.Pending = () => { EventSystem.Pointer(to, to.transform.position, true); if (!(to.transform is RectTransform)) Hover(to); };
                 Tick(Frame);
                 Input.Pending = () => EventSystem.Pointer(to, to.transform.position, false);
                 Tick(Frame);
@@ -178,13 +178,22 @@ public static class GameHost
         // OnMouseEnter), presses it through this frame's Update (OnMouseDown), and lets go at the next.
         Vector2 p = go.transform.position;
         EventSystem.Pointer(null, p, false);
-        if (hovered != go) { if (hovered != null) Mouse(hovered, "OnMouseExit"); hovered = go; Mouse(go, "OnMouseEnter"); }
+        Hover(go);
         EventSystem.Pointer(null, p, true);
         Mouse(go, "OnMouseDown");
         release = () => { EventSystem.Pointer(null, p, false); Mouse(go, "OnMouseUp"); };
     }
     static Action release;
     static GameObject hovered;
+    // The mouse moves onto a board object: OnMouseExit to the last one, OnMouseEnter to it.
+    static void Hover(GameObject go)
+    {
+        if (hovered == go) return;
+        if (hovered != null) Mouse(hovered, "OnMouseExit");
+        hovered = go;
+        Mouse(go, "OnMouseEnter");
+    }
+    static KeyCode[] Keys(string names) { return names.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray(); }
     static void Mouse(GameObject go, string message)
     {
         foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, null);
