@@ -200,7 +200,6 @@ namespace UnityEngine
             if (w is WaitForSeconds) return Time.time >= c.until;
             if (w is Coroutine inner) return inner.done || inner.stopped;
             if (w is AsyncOperation op) return op.isDone;
-            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             return true;
         }
         static void RunCoroutines(bool endOfFrame)
@@ -443,7 +442,6 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : YieldInstruction { public virtual bool keepWaiting { get { return false; } } }
     public sealed class Coroutine : YieldInstruction
     {
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();

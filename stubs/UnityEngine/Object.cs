@@ -111,10 +111,6 @@ namespace UnityEngine
         public void SendMessage(string method, SendMessageOptions o) { transform.SendMessage(method, null, o); }
         public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { transform.BroadcastMessage(method, value, o); }
         public bool CompareTag(string t) { return tag == t; }
-        public static GameObject Find(string name)
-        {
-            return Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
-        }
     }
 
     public class Component : Object
@@ -241,7 +237,6 @@ namespace UnityEngine
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 
         public Vector3 lossyScale
         {

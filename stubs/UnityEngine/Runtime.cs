@@ -12,13 +12,12 @@ namespace UnityEngine
     {
         public static float time, deltaTime, unscaledTime, unscaledDeltaTime, timeScale = 1, fixedDeltaTime = 0.02f;
         public static int frameCount;
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
     }
 
     public static class Input
     {
         static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), release = new HashSet<KeyCode>();
-        static bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3], mouseRelease = new bool[3];
+        static bool[] mouse = new bool[3], mouseUp = new bool[3];
         public static Vector3 mousePosition;
         static Vector3 lastMouse;
         public static int touchCount { get { return 0; } }
@@ -27,7 +26,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             held.Clear(); down.Clear(); up.Clear(); release.Clear();
-            mouse = new bool[3]; mouseDown = new bool[3]; mouseUp = new bool[3]; mouseRelease = new bool[3];
+            mouse = new bool[3]; mouseUp = new bool[3];
             mousePosition = lastMouse = Vector3.zero; Pending = null;
         }
         /// Presses keys for one frame; they are released at the next one.
@@ -37,7 +36,6 @@ namespace UnityEngine
         }
         public static void SetMouseButton(int b, bool pressed)
         {
-            if (pressed && !mouse[b]) mouseDown[b] = true;
             if (!pressed && mouse[b]) mouseUp[b] = true;
             mouse[b] = pressed;
         }
@@ -51,7 +49,7 @@ namespace UnityEngine
             down.Clear(); up.Clear();
             foreach (var k in release) { held.Remove(k); up.Add(k); }
             release.Clear();
-            for (int i = 0; i < 3; i++) { mouseDown[i] = mouseUp[i] = false; }
+            for (int i = 0; i < 3; i++) mouseUp[i] = false;
             lastMouse = mousePosition;
         }
         static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
@@ -62,7 +60,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
         public static bool anyKey { get { return held.Count > 0 || mouse.Any(b => b); } }
         public static bool GetMouseButton(int b) { return mouse[b]; }
-        public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
         public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
         // "Mouse X"/"Mouse Y": the pointer's move since the last frame; other axes rest at 0.
         public static float GetAxis(string axis) { return axis == "Mouse X" ? mousePosition.x - lastMouse.x : axis == "Mouse Y" ? mousePosition.y - lastMouse.y : 0; }
@@ -75,7 +72,6 @@ namespace UnityEngine
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "game");
         public static void OpenURL(string url) { Engine.Log("OpenURL: " + url); }
         public static void Quit() { Engine.QuitRequested = true; Engine.Log("Application.Quit"); }
         public static void LoadLevel(string name) { Engine.LoadScene(name, false); }
@@ -134,13 +130,10 @@ namespace UnityEngine
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Board", "UIGlobal" };
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
     }
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5;
-        public bool orthographic = true;
         public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera") ?? Object.FindObjectOfType<Camera>(); } }
         // No rendering: a point keeps its x and y between screen, viewport and world.
         public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x, p.y, p.z); }
