@@ -159,15 +159,6 @@ namespace UnityEngine.UI
         {
             foreach (var t in Members()) if (t != on) t.isOn = false;
         }
-        public bool AnyTogglesOn() { return Members().Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return Members().Where(t => t.isOn); }
-        public void SetAllTogglesOff()
-        {
-            bool was = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in Members()) t.isOn = false;
-            allowSwitchOff = was;
-        }
     }
 
     public class Slider : Selectable
@@ -175,22 +166,14 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         float m_Min, m_Max = 1, m_Value;
-        bool m_WholeNumbers;
         public float minValue { get { return m_Min; } set { m_Min = value; Set(m_Value); } }
         public float maxValue { get { return m_Max; } set { m_Max = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
         // Clamped to [minValue, maxValue]; a change fires onValueChanged.
         public float value { get { return m_Value; } set { Set(value); } }
-        public float normalizedValue
-        {
-            get { return m_Max == m_Min ? 0 : (m_Value - m_Min) / (m_Max - m_Min); }
-            set { Set(m_Min + (m_Max - m_Min) * value); }
-        }
         public void SetValueWithoutNotify(float v) { m_Value = Mathf.Clamp(v, m_Min, m_Max); }
         void Set(float v)
         {
             v = Mathf.Clamp(v, m_Min, m_Max);
-            if (m_WholeNumbers) v = (float)Math.Round(v);
             if (v == m_Value) return;
             m_Value = v;
             onValueChanged.Invoke(v);
@@ -203,9 +186,7 @@ namespace UnityEngine.UI
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public int characterLimit;
         string m_Text = "";
-        bool focused;
 
         // A change fires onValueChanged.
         public string text
@@ -214,19 +195,14 @@ namespace UnityEngine.UI
             set
             {
                 var v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (v == m_Text) return;
                 m_Text = v;
                 onValueChanged.Invoke(m_Text);
             }
         }
         public void SetTextWithoutNotify(string value) { m_Text = value ?? ""; }
-        public bool isFocused
-        {
-            get { var es = EventSystem.current; return focused && es != null && es.currentSelectedGameObject == gameObject; }
-        }
-        public void ActivateInputField() { if (IsActive() && IsInteractable()) focused = true; }
-        public void DeactivateInputField() { focused = false; }
+        // No on-screen keyboard or caret here.
+        public void ActivateInputField() { }
         public override bool Press()
         {
             if (!base.Press()) return false;
@@ -239,7 +215,6 @@ namespace UnityEngine.UI
         {
             if (!Press()) return false;
             text = value;
-            focused = false;
             onEndEdit.Invoke(m_Text);
             return true;
         }
