@@ -12,7 +12,4 @@ public class EasyTouch : MonoBehaviour
 {
     public delegate void GestureHandler(Gesture gesture);
     public static event GestureHandler On_PinchIn, On_PinchOut, On_Swipe2Fingers;
-    public static void RaisePinch(float delta) { var e = delta >= 0 ? On_PinchOut : On_PinchIn; if (e != null) e(new Gesture { deltaPinch = System.Math.Abs(delta) }); }
-    public static void RaiseSwipe2Fingers(Vector2 v) { if (On_Swipe2Fingers != null) On_Swipe2Fingers(new Gesture { swipeVector = v }); }
-    public static void Reset() { On_PinchIn = On_PinchOut = On_Swipe2Fingers = null; }
 }

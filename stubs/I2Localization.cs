@@ -110,13 +110,11 @@ namespace I2.Loc
         static string current = "";
         static readonly HashSet<string> missing = new HashSet<string>();
 
-        public static void Reset() { sources.Clear(); initialized = false; current = ""; missing.Clear(); ResourcePath = "I2Languages"; }
 
         static void Init()
         {
             if (initialized) return;
             initialized = true;
-            sources.Clear(); missing.Clear(); // a new boot (the host resets initialized) starts afresh
             var source = new LanguageSource();
             var csv = Resources.Load(ResourcePath) as TextAsset;
             if (csv != null) source.Import_CSV(string.Empty, csv.text, eSpreadsheetUpdateMode.Replace);

@@ -14,7 +14,6 @@ namespace DarkTonic.MasterAudio
         public static float MasterVolumeLevel = 1, PlaylistMasterVolume = 1;
         public bool persistBetweenScenes = true;
 
-        public static void Reset() { instance = null; Played.Clear(); IsWarming = false; MasterVolumeLevel = PlaylistMasterVolume = 1; }
 
         public static MasterAudio SafeInstance
         {

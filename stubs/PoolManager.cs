@@ -11,7 +11,6 @@ namespace PathologicalGames
     public static class PoolManager
     {
         public static readonly Dictionary<string, SpawnPool> Pools = new Dictionary<string, SpawnPool>();
-        public static void Reset() { Pools.Clear(); }
     }
 
     public class SpawnPool : MonoBehaviour

@@ -129,38 +129,34 @@ namespace DG.Tweening
     public static class DOTween
     {
         static List<Tween> tweens = new List<Tween>();
-        static int frame;
-        // A new boot (Engine.Reset, and the host resetting statics, which gives a new list) drops the old tweens.
-        static List<Tween> All { get { if (Time.frameCount < frame) tweens.Clear(); frame = Time.frameCount; return tweens; } }
 
         internal static T Add<T>(T t) where T : Tween
         {
-            All.Add(t);
+            tweens.Add(t);
             Engine.Updating -= Tick;
             Engine.Updating += Tick;
             return t;
         }
         static void Tick()
         {
-            var list = All;
+            var list = tweens;
             for (int i = 0, n = list.Count; i < n && i < list.Count; i++) list[i].Update();
             list.RemoveAll(t => !t.active);
         }
         static bool Is(Tween t, object x) { return t.active && (ReferenceEquals(t.target, x) || ReferenceEquals(t, x)); }
 
         public static void SetTweensCapacity(int tweeners, int sequences) { }
-        public static void Clear(bool destroy = false) { tweens.Clear(); }
-        public static bool IsTweening(object target, bool alsoCheckIfIsPlaying = false) { return target != null && All.Any(t => Is(t, target)); }
+        public static bool IsTweening(object target, bool alsoCheckIfIsPlaying = false) { return target != null && tweens.Any(t => Is(t, target)); }
         // Kills the tweens whose target is targetOrTween, or that tween itself.
         public static int Kill(object targetOrTween, bool complete = false)
         {
-            var list = All.Where(t => Is(t, targetOrTween)).ToArray();
+            var list = tweens.Where(t => Is(t, targetOrTween)).ToArray();
             foreach (var t in list) t.Kill(complete);
             return list.Length;
         }
         public static int KillAll(bool complete = false)
         {
-            var list = All.Where(t => t.active).ToArray();
+            var list = tweens.Where(t => t.active).ToArray();
             foreach (var t in list) t.Kill(complete);
             return list.Length;
         }

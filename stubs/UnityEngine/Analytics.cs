@@ -1,5 +1,4 @@
-// Stand-in for Unity Analytics: custom events are not sent anywhere; they are recorded in Events
-// (name and parameters) for the host and tests to read.
+// Stand-in for Unity Analytics: custom events are not sent anywhere.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -8,12 +7,6 @@ namespace UnityEngine.Analytics
 
     public static class Analytics
     {
-        public static readonly List<KeyValuePair<string, Dictionary<string, object>>> Events = new List<KeyValuePair<string, Dictionary<string, object>>>();
-        public static AnalyticsResult CustomEvent(string name, IDictionary<string, object> data = null)
-        {
-            Events.Add(new KeyValuePair<string, Dictionary<string, object>>(name, data == null ? new Dictionary<string, object>() : new Dictionary<string, object>(data)));
-            return AnalyticsResult.Ok;
-        }
-        public static void Reset() { Events.Clear(); }
+        public static AnalyticsResult CustomEvent(string name, IDictionary<string, object> data = null) { return AnalyticsResult.Ok; }
     }
 }

@@ -63,9 +63,8 @@ namespace UnityEngine.Purchasing
     public class StandardPurchasingModule
     {
         /// Set only by a test: purchases are approved (ProcessPurchase) and a restore finds the
-        /// non-consumables. False by default; Reset restores it.
+        /// non-consumables. False by default, and at each new boot of the host.
         public static bool ApproveForTests;
-        public static void Reset() { ApproveForTests = false; }
         public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
     }
 
