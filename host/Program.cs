@@ -153,8 +153,13 @@ public static class GameHost
                 if (arg == null) foreach (var root in Roots()) Look(root.transform, 0);
                 else { var go = FindObject(arg); if (go == null) Out.WriteLine("look: " + arg + " not found"); else Look(go.transform, 0); }
                 break;
-            case "load": Engine.LoadScene(arg, false); Tick(Frame); break;
-            default: Out.WriteLine("Commands: wait S | key NAME[+NAME] | click NAME [KEY+KEY] | type NAME TEXT | drag NAME NAME | move X Y | slide NAME VALUE | focus on|off | look [NAME] | load SCENE | quit"); break;
+            case "load":
+                // Only the two-player board, which no game code opens by name; the game opens the others.
+                if (arg != "level2p") { Out.WriteLine("load: " + arg + " is not a scene to open by hand"); break; }
+                Engine.LoadScene(arg, false);
+                Tick(Frame);
+                break;
+            default: Out.WriteLine("Commands: wait S | key NAME[+NAME] | click NAME [KEY+KEY] | type NAME TEXT | drag NAME NAME | move X Y | slide NAME VALUE | focus on|off | look [NAME] | load level2p | quit"); break;
         }
         return !Engine.QuitRequested;
     }

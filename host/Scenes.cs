@@ -27,12 +27,14 @@ public static partial class Scenes
     }
 
     // The Main object: Main and MainConfig with the two canvases, BlackFront and BuildVersion,
-    // its MainConfig values set as a build has them (the host's Field=value).
+    // its MainConfig values set as a build has them: a store build that starts locked, unless the
+    // host's Field=value says otherwise.
     static void MainObject()
     {
         var go = Go("Main");
         var main = go.Add<Main>();
         var config = go.Add<MainConfig>();
+        config.Publisher = Publisher.WindowsStore;
         main.MainConfig = config;
         main.SaveData = new SaveData();
         Events(go.transform);

@@ -53,7 +53,7 @@ public class FlowTests
         Assert.Contains("btSkip not found", game.Do("click btPlay", "wait 5", "click btSkip"));
         game.Do("wait 4", "click btSkip", "wait 4");
         Assert.Equal("map", Engine.CurrentScene);
-        game.Do("load mainmenu", "wait 3", "click btPlay", "wait 4");
+        game.Do("open mainmenu", "wait 3", "click btPlay", "wait 4");
         Assert.Equal("map", Engine.CurrentScene);
         game.NoExceptions();
     }
@@ -85,19 +85,20 @@ public class FlowTests
     }
 
     [Fact]
-    public void LockedGameFromLevel15GetsAPaywallThatStandsWhereBuyFailsAndNotNowGoesBack()
+    public void TheDefaultBuildFromLevel15GetsAPaywallThatStandsWhereBuyFailsLoadIsRefusedAndNotNowGoesBack()
     {
-        var game = OnTheMapAtLevel(15, "Publisher=IOS");
+        var game = OnTheMapAtLevel(15);
         game.Do("click btPlay", "wait 15");
         Assert.Equal("paywall", Engine.CurrentScene);
         Assert.Contains("PleaseWaitBlackLabel \"Purchasing...\"", game.Do("click btBuy", "wait 0.5", "look PleaseWait"));
         Assert.Contains("PleaseWaitBlackLabel \"The purchase failed.\"", game.Do("wait 1", "look PleaseWait"));
         Assert.False(Main.main.SaveData.UnlockedGame);
-        Assert.Contains("\"No previous purchase found.\"", game.Do("wait 6", "click btAlready", "wait 2", "look PleaseWait"));
+        Assert.Contains("load: level is not a scene to open by hand", game.Do("wait 6", "load level", "wait 1"));
+        Assert.Equal("paywall", Engine.CurrentScene);
         game.Do("click btNotNow", "wait 4");
         Assert.Equal("mainmenu", Engine.CurrentScene);
         game.NoExceptions();
-        new Game(game, "Publisher=IOS");
+        new Game(game);
         Assert.False(Main.main.SaveData.UnlockedGame);
     }
 
@@ -118,18 +119,19 @@ public class FlowTests
     public void RestoreShowsOnlyForApplePublishersADemoBuildBuysOnTheStorePageAndAnApprovedPurchaseUnlocks()
     {
         var game = Player("Publisher=AndroidGoogle");
-        Assert.Contains("btAlready not found", game.Do("load paywall", "wait 1", "look btAlready"));
+        Assert.Contains("btAlready not found", game.Do("open paywall", "wait 1", "look btAlready"));
         game.NoExceptions();
         game = Player("Publisher=IOS", "Demo=true");
-        var output = game.Do("load paywall", "wait 1", "look btAlready", "click btBuy", "wait 2", "look PleaseWait");
+        var output = game.Do("open paywall", "wait 1", "look btAlready", "click btBuy", "wait 2", "look PleaseWait");
         Assert.Contains("OpenURL: http://game.example/full-version", output);
         Assert.Contains("PleaseWait not found", output);
         Assert.DoesNotContain("btAlready not found", output);
+        Assert.Contains("\"No previous purchase found.\"", game.Do("click btAlready", "wait 2", "look PleaseWait"));
         game.NoExceptions();
 
         game = Player("Publisher=IOS");
         StandardPurchasingModule.ApproveForTests = true;
-        Assert.Contains("\"Game unlocked!\"", game.Do("load paywall", "wait 1", "click btBuy", "wait 1.5", "look PleaseWait"));
+        Assert.Contains("\"Game unlocked!\"", game.Do("open paywall", "wait 1", "click btBuy", "wait 1.5", "look PleaseWait"));
         game.Do("wait 5");
         Assert.Equal("mainmenu", Engine.CurrentScene);
         StandardPurchasingModule.ApproveForTests = false;

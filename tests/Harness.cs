@@ -39,17 +39,20 @@ public class Game
         var save = Main.main.player.SaveData;
         save.Level = save.UnlockedLevel = level;
         setup?.Invoke(save);
-        game.Do("load level", "wait 5");
+        game.Do("open level", "wait 5");
         return game;
     }
 
     public string SaveFolder { get { return Main.main.MainConfig.SaveFolder; } }
 
-    /// Runs typed commands and returns what they printed.
+    /// Runs typed commands and returns what they printed; the tests' own "open SCENE" opens a scene
+    /// directly through the engine stand-in, as the editor's Play does.
     public string Do(params string[] commands)
     {
         int start = Output.GetStringBuilder().Length;
-        foreach (var c in commands) GameHost.Execute(c);
+        foreach (var c in commands)
+            if (c.StartsWith("open ")) { Engine.LoadScene(c.Substring(5), false); GameHost.Tick(GameHost.Frame); }
+            else GameHost.Execute(c);
         return Output.ToString().Substring(start);
     }
 

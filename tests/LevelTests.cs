@@ -14,9 +14,9 @@ public class LevelTests
     // Opens a level again from the main menu, so that the running level never sees the new number.
     static string Play(Game game, int level, params string[] then)
     {
-        game.Do("load mainmenu", "wait 1");
+        game.Do("open mainmenu", "wait 1");
         Save.Level = level;
-        return game.Do(new[] { "load level", "wait 6" }.Concat(then).ToArray());
+        return game.Do(new[] { "open level", "wait 6" }.Concat(then).ToArray());
     }
     static PlayerSaveData Save { get { return Main.main.player.SaveData; } }
     static Board B { get { return Board.board; } }
@@ -90,7 +90,7 @@ public class LevelTests
     {
         var game = NewPlayer();
         Save.Coin = 120;
-        var look = game.Do("load level", "wait 1", "look LevelCanvas");
+        var look = game.Do("open level", "wait 1", "look LevelCanvas");
         Assert.Contains("LevelStartText \"Level 1 - Start!\"", look);
         Assert.Contains("LevelStartImage", look);
         Assert.Equal(56, B.TokenList.Count);

@@ -32,7 +32,7 @@ public class MapTests
     public void NewPlayersFirstMapTellsDialogueOneThenShowsLevelOneCurrent()
     {
         var game = Saved();
-        var look = game.Do("load map", "wait 2.5", "look MapDialog");
+        var look = game.Do("open map", "wait 2.5", "look MapDialog");
         Assert.Contains("BoxDialogTitleLeftLabel \"char2\"", look);
         Assert.Contains("labelDialog \"dialog1\"", look);
         Assert.Contains("Char2", look);
@@ -53,7 +53,7 @@ public class MapTests
     public void MapOpensAtTheSavedOffsetScrollsToTheLevelAndPlaysTheSelectedOne()
     {
         var game = Saved(s => { At(s, 5); s.MapOffSet = 1000; });
-        game.Do("load map", "wait 0.1");
+        game.Do("open map", "wait 0.1");
         Assert.Equal(1000f, Map.instance.Content.anchoredPosition.y);
         var look = game.Do("wait 4", "look Content");
         Assert.Equal(2304f - (1024f + 5 * 12.8f), Map.instance.Content.anchoredPosition.y, 1);
@@ -85,7 +85,7 @@ public class MapTests
             At(s, 3);
             foreach (var i in s.SpellList[0].Ingredients) i.QtdeFound = i.Qtde;
         });
-        var look = game.Do("load map", "wait 2.5", "look MapDialog");
+        var look = game.Do("open map", "wait 2.5", "look MapDialog");
         Assert.Contains("IngredImage1 sprite=ingred_03", look);
         Assert.Contains("IngredImage3 sprite=ingred_35", look);
         Assert.DoesNotContain("labelDialog \"", look);
@@ -113,7 +113,7 @@ public class MapTests
             s.SpellList[1].Ingredients[0].QtdeFound = 2;
             s.SpellList[1].Ingredients[1].QtdeFound = 2;
         });
-        Assert.Contains("GlowBook", game.Do("load map", "wait 2", "look btBook"));
+        Assert.Contains("GlowBook", game.Do("open map", "wait 2", "look btBook"));
         Assert.True(DOTween.IsTweening(Map.instance.btBook.transform));
         var look = game.Do("click btBook", "wait 1", "look Map").Replace("\r", "");
         Assert.DoesNotContain("GlowBook", look);
@@ -136,7 +136,7 @@ public class MapTests
     public void MenuOpensOptionsAndQuitAndBackToTheMainMenuSaves()
     {
         var game = Saved(s => At(s, 5));
-        game.Do("load map", "wait 2", "click MapLevel2", "wait 0.5", "click btMenu", "wait 1");
+        game.Do("open map", "wait 2", "click MapLevel2", "wait 0.5", "click btMenu", "wait 1");
         Assert.Contains("btMainMenu", game.Do("look formMenu"));
         Assert.Contains("formOptions", game.Do("click btOptions", "wait 1", "look Main"));
         Assert.Contains("formQuitGame", game.Do("click formOptions/btCancel", "wait 1", "click formMenu/btQuit", "wait 1", "look Main"));
@@ -154,7 +154,7 @@ public class MapTests
     public void DemoSendsThePlayerFromLevel17ToTheDemoEnd()
     {
         var game = Saved(s => At(s, 17, "dialog17"), "Demo=true");
-        game.Do("load map", "wait 1.5");
+        game.Do("open map", "wait 1.5");
         Assert.NotEqual("demo", Loading.LevelToLoad);
         game.Do("wait 1");
         Assert.Equal("demo", Loading.LevelToLoad);
@@ -165,7 +165,7 @@ public class MapTests
     public void LockedLevelsRefuseWithTheirSound()
     {
         var game = Saved(s => At(s, 5));
-        game.Do("load map", "wait 2");
+        game.Do("open map", "wait 2");
         int sounds = MasterAudio.Played.Count;
         game.Do("click MapLevel6", "wait 0.5", "click MapLevel100", "wait 0.5");
         Assert.Equal(new[] { "sfx-levellocked", "sfx-levellocked" }, Sounds(sounds));
@@ -178,12 +178,12 @@ public class MapTests
     public void DialoguesAreShownOnceAndTheEndingLeadsToTheCredits()
     {
         var game = Saved();
-        game.Do("load map", "wait 2.5", "click btSkip", "wait 2", "click formHelpMap/btOk", "wait 1", "click btMenu", "wait 1", "click btMainMenu", "wait 4");
+        game.Do("open map", "wait 2.5", "click btSkip", "wait 2", "click formHelpMap/btOk", "wait 1", "click btMenu", "wait 1", "click btMainMenu", "wait 4");
         game = new Game(game);
-        Assert.Contains("look: MapDialog not found", game.Do("wait 3", "load map", "wait 3", "look MapDialog"));
+        Assert.Contains("look: MapDialog not found", game.Do("wait 3", "open map", "wait 3", "look MapDialog"));
 
         game = Saved(s => { s.Level = 100; s.UnlockedLevel = 101; });
-        game.Do("load map", "wait 2.5");
+        game.Do("open map", "wait 2.5");
         for (int i = 0; i < 8; i++) game.Do("click DialogNext", "wait 0.1");
         var look = game.Do("look MapDialog");
         Assert.Contains("labelDialog \"ending\"", look);
@@ -203,7 +203,7 @@ public class MapTests
             s.SpellList[1].Ingredients[0].QtdeFound = 2;
             s.SpellList[1].Ingredients[1].QtdeFound = 2;
         });
-        Assert.DoesNotContain("GlowBook", game.Do("load map", "wait 2", "look btBook"));
+        Assert.DoesNotContain("GlowBook", game.Do("open map", "wait 2", "look btBook"));
         Assert.False(DOTween.IsTweening(Map.instance.btBook.transform));
         var page = Map.instance.Book.BookPages.GetChild(1);
         Func<string, Transform> at = p => page.Find(p);

@@ -53,7 +53,7 @@ public class SettingsTests
     {
         var game = Player(null, args);
         Wand.Unlocked = true;
-        game.Do("click btOptions", "wait 1", "click cbShowHelp", "click formOptions/btOk", "wait 1", "load level", "wait 5");
+        game.Do("click btOptions", "wait 1", "click cbShowHelp", "click formOptions/btOk", "wait 1", "open level", "wait 5");
         return game;
     }
     static PowerUpSave Wand { get { return Main.main.player.GetPowerUpSave(LevelPowerUps.Wand); } }

@@ -67,15 +67,15 @@ public class SpecialTests
         Assert.Equal("onboard_powerup_01", p.tokenSprite.CurrentSprite.name);
 
         // Five in a row: the rocket pair that flies along a row; five in a column: along a column.
-        game.Do("load level", "wait 5");
+        game.Do("open level", "wait 5");
         Move(game, (4, 3), (4, 2), (2, 2), (3, 2), (5, 2), (6, 2));
         Assert.Contains(Of(TipoToken.PowerUp03B), t => t.Anexasdoem.Linha == 2);
-        game.Do("load level", "wait 5");
+        game.Do("open level", "wait 5");
         Move(game, (5, 4), (4, 4), (4, 2), (4, 3), (4, 5), (4, 6));
         Assert.Contains(Of(TipoToken.PowerUp03A), t => t.Anexasdoem.Coluna == 4);
 
         // An L or a T: PowerUp04 at its corner.
-        game.Do("load level", "wait 5");
+        game.Do("open level", "wait 5");
         Move(game, (4, 5), (4, 4), (2, 4), (3, 4), (4, 3), (4, 2));
         Assert.Equal(TipoToken.PowerUp04, T(4, 4).Info.TipoToken);
         game.NoExceptions();
@@ -143,9 +143,9 @@ public class SpecialTests
         Assert.Single(Of(TipoToken.Gate));
         Assert.Contains("ObjectiveSprite sprite=gate", game.Do("look LeftBarLayout"));
 
-        game.Do("load level", "wait 1");
+        game.Do("open level", "wait 1");
         Save.Level = 6;
-        game.Do("load level", "wait 5");
+        game.Do("open level", "wait 5");
         var webbed = new[] { T(2, 5), T(4, 5) };
         Assert.All(webbed, t => Assert.Equal(TabObstacle.Web, t.PresoPattern));
         int webs = B.TotalCurrentWebs;
@@ -382,9 +382,9 @@ public class SpecialTests
         Assert.False(Power(LevelPowerUps.Lightning).Unlocked);
         Assert.Contains("labelText \"help_hammer\"", game.Do("wait 3", "look formPowerUpUnlocked"));
         game.Do("click formPowerUpUnlocked/btOk", "wait 1");
-        game.Do("load level", "wait 1");
+        game.Do("open level", "wait 1");
         Save.Level = 29;
-        game.Do("load level", "wait 5");
+        game.Do("open level", "wait 5");
         Assert.Equal(29, B.Info.Level);
         Assert.True(Power(LevelPowerUps.Lightning).Unlocked);
         Assert.Contains("labelText \"help_lightning\"", game.Do("wait 3", "look formPowerUpUnlocked"));
@@ -439,7 +439,7 @@ public class SpecialTests
         Assert.Contains("formHelpBonusPowerUp", game.Do("wait 2", "look LevelCanvas"));
         game.Do("click formHelpBonusPowerUp/btOk", "wait 1");
         Assert.Contains("Bonus_PoweUp", Save.Help);
-        game.Do("load level", "wait 5");
+        game.Do("open level", "wait 5");
         LevelInterface.instance.TemBonusPowerUp = 1;
         Assert.DoesNotContain("formHelpBonusPowerUp", game.Do("wait 2", "look LevelCanvas"));
         game.NoExceptions();
