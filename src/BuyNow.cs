@@ -8,6 +8,7 @@ public class BuyNow : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+        Main.main.FadeOutBlack();
         // From level 17 the screen reads as demo ended; before that, as demo version.
         labelTitle.text = LocalizationManager.GetTermTranslation(((Main.main.player.SaveData.Level >= 17)) ? "demoended" : "demoversion");
 	}

@@ -18,6 +18,7 @@ public class Credits : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+        Main.main.FadeOutBlack();
 
         // The translated "version" term is used as a format string, so it needs a {0} where the
         // version goes.

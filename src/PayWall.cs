@@ -65,6 +65,7 @@ public class PayWall : MonoBehaviour
 
     void Start()
     {
+        Main.main.FadeOutBlack();
 
     }
 

@@ -90,6 +90,7 @@ public class FlowTests
         var game = OnTheMapAtLevel(15);
         game.Do("click btPlay", "wait 15");
         Assert.Equal("paywall", Engine.CurrentScene);
+        Assert.DoesNotContain("BlackFront", game.Do("look CanvasFront"));
         Assert.Contains("PleaseWaitBlackLabel \"Purchasing...\"", game.Do("click btBuy", "wait 0.5", "look PleaseWait"));
         Assert.Contains("PleaseWaitBlackLabel \"The purchase failed.\"", game.Do("wait 1", "look PleaseWait"));
         Assert.False(Main.main.SaveData.UnlockedGame);
