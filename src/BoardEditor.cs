@@ -870,8 +870,8 @@ public class BoardEditor : MonoBehaviour
             return;
         }
         SaveOk();
-        // The board is saved first so that the "level" scene loads what is shown in the editor.
-        Application.LoadLevel("level");
+        // The board is saved first so that the level scene loads what is shown in the editor.
+        Application.LoadLevel(Board.board.Info.TwoPlayer ? "level2p" : "level");
     }
 
     public void NextBackground()

@@ -116,7 +116,7 @@ public class EditorTests
         game.NoExceptions();
     }
     [Fact]
-    public void TwoPlayerBoardIsSavedApartPlayedAndLeftBackToTheEditor()
+    public void TwoPlayerBoardIsSavedApartPlayedFromTheEditorAndLeftBackToIt()
     {
         var game = Editor();
         game.Do("click btSaveAs", "wait 1", "click 1", "wait 1", "click btNewTwoPlayers", "wait 0.1");
@@ -124,7 +124,7 @@ public class EditorTests
         game.Do("click btRock", "click Tab15_5", "click btSaveAs", "wait 1", "click 2", "wait 1");
         Assert.True(File.Exists(Path.Combine(game.SaveFolder, "levels", "twoplayers", "002.txt")));
         Assert.False(File.Exists(Path.Combine(game.SaveFolder, "levels", "002.txt")));
-        game.Do("open level2p", "wait 3");
+        game.Do("click btPlay", "wait 3");
         Assert.True(Board.board.Info.TwoPlayer);
         Assert.Equal(-530, Board.board.transform.localPosition.x);
         Assert.Equal(TipoToken.Rock, Tab(15, 5).Token.Info.TipoToken);
