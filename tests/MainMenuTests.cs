@@ -95,6 +95,7 @@ public class MainMenuTests
         Assert.Equal(GameMode.gmRelaxed, Main.main.player.SaveData.GameMode);
         Assert.Equal(("German", "German (Standard)"), (data.GameLanguage, LocalizationManager.CurrentLanguage));
         Assert.Contains("sprite=Germany", game.Do("look Flag"));
+        Assert.Contains("\"Willkommen, Ann!\"", game.Do("look edWelcome"));
 
         game.Do("click btLanguageClose", "wait 1", "click formOptions/btCancel", "wait 1");
         Assert.Equal((0.7f, 0.7f, true, true), (data.MusicVolume, data.SfxVolume, data.FullScreen, data.CustomCursor));
@@ -106,6 +107,11 @@ public class MainMenuTests
         var saved = Saved(game);
         Assert.Equal((0.4f, "German"), (saved.MusicVolume, saved.GameLanguage));
         Assert.Equal(GameMode.gmRelaxed, saved.playerList[0].SaveData.GameMode);
+
+        game.Do("click btChangePlayer", "wait 1", "click btNew", "wait 1");
+        Assert.Contains("message \"Der Spielername darf nicht leer sein.\"", game.Do("click formCreatePlayer/btOk", "wait 1", "look formError"));
+        Assert.Contains("message \"Ein Spieler namens Ann existiert bereits.\"",
+            game.Do("click btClose", "wait 1", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "look formError"));
         game.NoExceptions();
     }
 
@@ -169,7 +175,7 @@ public class MainMenuTests
 
         var next = new Game(game);
         Assert.DoesNotContain("No Previous Game Found", next.Output.ToString());
-        Assert.Contains("\"Welcome, Ann!\"", next.Do("wait 3", "look edWelcome"));
+        Assert.Contains("\"Witaj, Ann!\"", next.Do("wait 3", "look edWelcome"));
         Assert.Equal(new[] { "Ann", "Bob" }, Main.main.SaveData.playerList.Select(p => p.SaveData.Name));
         Assert.Equal((0.3f, 0.5f), (MasterAudio.PlaylistMasterVolume, MasterAudio.MasterVolumeLevel));
         Assert.False(Screen.fullScreen || Main.main.GameCursor.gameObject.activeSelf);

@@ -117,11 +117,14 @@ public class SettingsTests
         Assert.Equal("English", Main.main.SaveData.GameLanguage);
         game = Player(null, "GameLanguage=German");
         Assert.Equal("German (Standard)", LocalizationManager.CurrentLanguage);
+        Assert.Contains("\"Willkommen, Ann!\"", game.Do("look edWelcome"));
         Player(game, "GameLanguage=AutoDetect");
         Assert.Equal("German (Standard)", Main.main.SaveData.GameLanguage);
         Assert.Equal("German (Standard)", LocalizationManager.CurrentLanguage);
-        Player(game, "GameLanguage=Polish");
+        var polish = Player(game, "GameLanguage=Polish");
         Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
+        Assert.Contains("\"Witaj, Ann!\"", polish.Do("look edWelcome"));
+        Assert.Contains("\"Wczytywanie...\"", polish.Do("click btPlay", "look prefab_loading"));
         game.NoExceptions();
     }
 
