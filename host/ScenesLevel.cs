@@ -1,5 +1,5 @@
 // The level scene (board, board cameras, HUD, objectives, score, power-up bar, spiders, dialogs), the
-// "BoardItems" pool with its 26 prefabs, Prefabs/LevelObjective and Prefabs/Backgrounds/bk1..bk6
+// "BoardItems" pool with its 27 prefabs, Prefabs/LevelObjective and Prefabs/Backgrounds/bk1..bk6
 // (../shared/SCENES.md, level, 2.1 and 2.2).
 using System.Linq;
 using DarkTonic.MasterAudio;
@@ -34,6 +34,7 @@ public static partial class Scenes
         }).gameObject);
         Engine.RegisterAsset("BoardItems/ExplodePowerUp1Trail", () => PoolItem<ExplodePowerUp01Trail>("ExplodePowerUp1Trail").gameObject);
         Engine.RegisterAsset("BoardItems/WandParticle", () => PoolItem<WandParticle>("WandParticle").gameObject.Also(g => g.Add<ParticleSystem>()));
+        Engine.RegisterAsset("BoardItems/TorchParticle", () => PoolItem<TorchParticle>("TorchParticle").gameObject.Also(g => g.Add<ParticleSystem>()));
         Engine.RegisterAsset("BoardItems/Rocket", () => PoolItem<PowerUp3>("Rocket").gameObject.Also(g => { var c = g.Add<BoxCollider>(); c.isTrigger = true; c.size = new Vector3(30, 30, 30); }));
         Engine.RegisterAsset("BoardItems/LevelItemFound", () => Go("LevelItemFound").Also(g => g.Add<SpriteRenderer>()));
         Engine.RegisterAsset("BoardItems/Teia", () => PoolItem<Teia>("Teia").gameObject.Also(g => { g.Add<SpriteRenderer>(); g.transform.localScale = Vector3.one * 100; }));
@@ -44,13 +45,13 @@ public static partial class Scenes
     static T Also<T>(this T o, System.Action<T> a) { a(o); return o; }
     static T PoolItem<T>(string name) where T : Component { return Go(name).Add<T>(); }
 
-    /// The "BoardItems" SpawnPool with its 26 prefabs; it registers itself in Awake.
+    /// The "BoardItems" SpawnPool with its 27 prefabs; it registers itself in Awake.
     internal static SpawnPool BoardItemsPool()
     {
         var pool = Go("BoardItems").Add<SpawnPool>();
         pool.poolName = "BoardItems";
         foreach (var n in new[] { "Tab", "Token", "BonusPowerUp", "Furacao", "GoldTokenFound", "BombParticle", "prefab_coinbonus", "prefab_coinuse", "prefab_score",
-            "ExplodePowerUp1Trail", "WandParticle", "Rocket", "LevelItemFound", "TokenMatchEffect", "Teia" }.Concat(PoolEffects))
+            "ExplodePowerUp1Trail", "WandParticle", "TorchParticle", "Rocket", "LevelItemFound", "TokenMatchEffect", "Teia" }.Concat(PoolEffects))
             pool.AddPrefab(n, ((GameObject)Resources.Load("BoardItems/" + n)).transform);
         return pool;
     }
@@ -141,6 +142,7 @@ public static partial class Scenes
         uiCamera.Add<Camera>();
         var li = Go("LevelInterface").Add<LevelInterface>();
         li.CameraInterface = uiCamera.Add<tk2dCamera>();
+        li.TemBonusPowerUp = 30; // seconds of play before the bonus power-up helper (help on, once per player)
         var board = BoardObject(false, uiCamera.GetComponent<Camera>());
         BoardItemsPool();
         li.SoundGroudCreator = Go("SoundGroupCreator").Add<DynamicSoundGroupCreator>();

@@ -548,6 +548,22 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
     
     public IEnumerator UseTorch()
     {
+        PowerUpSave.Tokens = 0;
+
+        List<Token> Fichas = new List<Token>();
+
+        Fichas.AddRange(LevelPowerUpBar.instance.TokensAfetados);
+
+        MasterAudio.PlaySound("sfx_fireburn");
+        foreach (var ficha in Fichas)
+        {
+            // As with the wand, one particle per target starts at the torch, converted from
+            // interface to board coordinates; each one burns the web of its own target in Mata.
+            var T = PoolManager.Pools["BoardItems"].Spawn("TorchParticle", Board.board.InterfaceToBoardPos(ItemSprite.transform.position), Quaternion.identity).GetComponent<TorchParticle>();
+            T.Mata(ficha);
+        }
+
+        BackToStartPosition();
         yield break;
     }
     

@@ -432,16 +432,39 @@ public class SpecialTests
     }
 
     [Fact]
+    public void TheTorchDroppedOnAWebbedTokenBurnsTheWebIsSpentAndGoesBack()
+    {
+        var game = At(6, s => { var t = Power(LevelPowerUps.Torch); t.Unlocked = true; t.Level = 1; t.Tokens = 1000; });
+        var torch = LevelPowerUpBar.instance.GetPowerUp(LevelPowerUps.Torch);
+        var (webbed, other) = (T(2, 5), T(4, 5));
+        Assert.All(new[] { webbed, other }, t => Assert.Equal(TabObstacle.Web, t.PresoPattern));
+        int sounds = DarkTonic.MasterAudio.MasterAudio.Played.Count;
+        game.Do("drag PowerUp_Torch " + webbed.name, "wait 2");
+        Assert.Contains("sfx_fireburn", DarkTonic.MasterAudio.MasterAudio.Played.Skip(sounds).Select(p => p.name));
+        Assert.Equal(TabObstacle.None, webbed.PresoPattern);
+        Assert.False(webbed.Blocked);
+        Assert.Equal(TabObstacle.Web, other.PresoPattern);
+        Assert.Equal(1, B.Objectives.Web.QtdeCompleted);
+        Assert.True(Power(LevelPowerUps.Torch).Tokens < torch.TokensToUnlock);
+        Assert.Same(torch.OldCanvas, torch.ItemSpriteRect.parent);
+        Assert.Equal(torch.startPosition, (Vector3)torch.ItemSpriteRect.anchoredPosition);
+        game.NoExceptions();
+    }
+
+    [Fact]
     public void TheBonusPowerUpHelperShowsOncePerPlayer()
     {
         var game = At(5, s => s.ShowHelp = true);
-        LevelInterface.instance.TemBonusPowerUp = 1;
-        Assert.Contains("formHelpBonusPowerUp", game.Do("wait 2", "look LevelCanvas"));
+        // The scene's own countdown, which started with play.
+        int left = (int)LevelInterface.instance.TemBonusPowerUp;
+        Assert.InRange(left, 20, 30);
+        Assert.DoesNotContain("formHelpBonusPowerUp", game.Do("wait " + (left - 1), "look LevelCanvas"));
+        Assert.Contains("formHelpBonusPowerUp", game.Do("wait 3", "look LevelCanvas"));
         game.Do("click formHelpBonusPowerUp/btOk", "wait 1");
         Assert.Contains("Bonus_PoweUp", Save.Help);
         game.Do("open level", "wait 5");
-        LevelInterface.instance.TemBonusPowerUp = 1;
-        Assert.DoesNotContain("formHelpBonusPowerUp", game.Do("wait 2", "look LevelCanvas"));
+        Assert.DoesNotContain("formHelpBonusPowerUp", game.Do("wait 35", "look LevelCanvas"));
+        Assert.True(LevelInterface.instance.TemBonusPowerUp < 0);
         game.NoExceptions();
     }
 }
