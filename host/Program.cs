@@ -139,7 +139,7 @@ public static class GameHost
                 {
                     var s = go.GetComponent<Slider>();
                     Vector2 p = go.transform.position;
-                    if (s == null || !EventSystem.Pointer(go, p, true) || !s.IsInteractable()) Out.WriteLine("slide: " + arg + " not taken");
+                    if (s == null || !EventSystem.Pointer(go, p, true) || EventSystem.Cover(go) != null || !s.IsInteractable()) Out.WriteLine("slide: " + arg + " not taken");
                     else s.value = float.Parse(parts.Length > 2 ? parts[2] : "0", CultureInfo.InvariantCulture);
                     EventSystem.Pointer(go, p, false);
                 });
@@ -176,7 +176,7 @@ public static class GameHost
     {
         if (go.transform is RectTransform)
         {
-            if (!EventSystem.Click(go)) Out.WriteLine("click " + go.name + ": not taken (input blocked or not clickable)");
+            if (!EventSystem.Click(go)) Out.WriteLine("click " + go.name + ": not taken (input blocked, covered or not clickable)");
             return;
         }
         // A board object: the pointer leaves the UI and moves onto it (OnMouseExit from the last one,
@@ -234,13 +234,14 @@ public static class GameHost
         var info = new List<string>();
         foreach (var c in t.GetComponents<Component>())
         {
-            if (c is TMP_Text text && text.text != "") info.Add("\"" + text.text + "\"");
+            // Texts, images and sprites show only while their component is enabled.
+            if (c is TMP_Text text && text.enabled && text.text != "") info.Add("\"" + text.text + "\"");
             else if (c is Toggle tg) info.Add(tg.isOn ? "[on]" : "[off]");
             else if (c is Slider sl) info.Add("value=" + sl.value.ToString(CultureInfo.InvariantCulture));
             else if (c is InputField inf) info.Add("input=\"" + inf.text + "\"");
-            else if (c is Image im && im.sprite != null) info.Add("sprite=" + im.sprite.name);
-            else if (c is SpriteRenderer sr && sr.sprite != null) info.Add("sprite=" + sr.sprite.name);
-            else if (c is tk2dBaseSprite tk && tk.CurrentSprite.name != "") info.Add("sprite=" + tk.CurrentSprite.name);
+            else if (c is Image im && im.enabled && im.sprite != null) info.Add("sprite=" + im.sprite.name);
+            else if (c is SpriteRenderer sr && sr.enabled && sr.sprite != null) info.Add("sprite=" + sr.sprite.name);
+            else if (c is tk2dBaseSprite tk && tk.enabled && tk.CurrentSprite.name != "") info.Add("sprite=" + tk.CurrentSprite.name);
             else if (c is Button b && !b.interactable) info.Add("(disabled)");
             if (c is BoardTab bt) info.Add("col=" + bt.Coluna + " row=" + bt.Linha);
             if (c is Token tok && tok.Anexasdoem != null) info.Add("col=" + tok.Anexasdoem.Coluna + " row=" + tok.Anexasdoem.Linha);

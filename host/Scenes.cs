@@ -26,9 +26,10 @@ public static partial class Scenes
             m.Invoke(null, null);
     }
 
-    // The Main object: Main and MainConfig with the two canvases, BlackFront and BuildVersion,
-    // its MainConfig values set as a build has them: a store build that starts locked, unless the
-    // host's Field=value says otherwise.
+    // The Main object: Main and MainConfig with the two canvases (Canvas, whose dialogs show over
+    // the scenes' canvases, sorted above those, and CanvasFront above it), the full-screen
+    // BlackFront and BuildVersion, its MainConfig values set as a build has them: a store build
+    // that starts locked, unless the host's Field=value says otherwise.
     static void MainObject()
     {
         var go = Go("Main");
@@ -39,9 +40,11 @@ public static partial class Scenes
         main.SaveData = new SaveData();
         Events(go.transform);
         config.Canvas = Canvas("Canvas", go.transform);
+        config.Canvas.sortingOrder = 1;
         config.CanvasFront = Canvas("CanvasFront", go.transform);
+        config.CanvasFront.sortingOrder = 2;
         config.BuildVersion = Label("BuildVersion", config.CanvasFront.transform);
-        main.BlackFront = Img("BlackFront", config.CanvasFront.transform);
+        main.BlackFront = Img("BlackFront", config.CanvasFront.transform).Stretch();
         foreach (var s in GameHost.Settings)
         {
             var f = typeof(MainConfig).GetField(s.Key);
@@ -99,6 +102,8 @@ public static partial class Scenes
         mp.btNew = Btn("btNew", players.transform, mp, "New");
         mp.btDelete = Btn("btDelete", players.transform, mp, "Delete");
         Dlg(players, Btn("btOk", players.transform, mp, "Ok"), Btn("btCancel", players.transform, players.GetComponent<Dialog>() ?? players.Add<Dialog>(), "CloseDialog"));
+        // Under the create-player dialog and its error form, which it opens (New) and which draw above it.
+        players.transform.SetSiblingIndex(create.transform.GetSiblingIndex());
 
         var delete = Ui("dialogDeletePlayer", canvas, false);
         var dp = delete.Add<formDeletePlayer>();
@@ -172,6 +177,7 @@ public static partial class Scenes
     static GameObject PrefabLoading()
     {
         var go = Ui("prefab_loading");
+        go.Add<Image>().Stretch();
         var l = go.Add<Loading>();
         l.LoadingGroup = go.Add<CanvasGroup>();
         l.label = Label("label", go.transform);

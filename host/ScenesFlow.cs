@@ -56,7 +56,7 @@ public static partial class Scenes
         Btn("btNotNow", canvas, pay, "NotNow");
         pay.btAlready = Btn("btAlready", canvas, pay, "AlreadyPurchased").gameObject;
         var wait = Ui("PleaseWait", canvas, false);
-        pay.PleaseWaitBlack = Img("PleaseWaitBlack", wait.transform);
+        pay.PleaseWaitBlack = Img("PleaseWaitBlack", wait.transform).Stretch();
         pay.PleaseWaitBlackLabel = Label3D("PleaseWaitBlackLabel", wait.transform);
     }
 

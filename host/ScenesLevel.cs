@@ -270,6 +270,9 @@ public static partial class Scenes
         un.Arrow = Img("Arrow", unGo.transform);
         var unOk = Btn("btOk", unGo.transform, un, "Close");
         Dlg(unGo, unOk, unOk);
+        // Under the power-up bar: the tip dims the rest, and the tool it points at takes the tap, drag
+        // or upgrade click that closes it (LevelPowerUp).
+        unGo.transform.SetSiblingIndex(canvas.Find("LevelPowerUpBar").GetSiblingIndex());
 
         li.formHelpBonusPowerUp = LevelDialog("formHelpBonusPowerUp", canvas, out var bonus);
         bonus.Add<HelpBonusPowerUp>();

@@ -5,7 +5,7 @@ using Xunit;
 
 public class EditorTests
 {
-    static readonly string[] Open = { "wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 2", "click btLevelEditor", "wait 4" };
+    static readonly string[] Open = { "wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1", "click btLevelEditor", "wait 4" };
 
     static Game Editor(params string[] args)
     {
@@ -69,7 +69,7 @@ public class EditorTests
         // Stars follow the objectives while auto-calculation is on; a star button takes over.
         game.Do("click btObjectives", "wait 1", "click objGate/btPlus", "click objGate/btPlus", "wait 0.1");
         Assert.Contains("label1Star \"5000\"", game.Do("look label1Star"));
-        look = game.Do("click btPlus1Star", "click btMinus3Star", "wait 0.1", "look EditorCanvas");
+        look = game.Do("click formObjectives/btClose", "wait 1", "click btPlus1Star", "click btMinus3Star", "wait 0.1", "look EditorCanvas");
         Assert.Contains("label1Star \"5010\"", look);
         Assert.Contains("label3Star \"7490\"", look);
         Assert.Contains("cbAutoCalculate [off]", look);

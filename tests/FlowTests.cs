@@ -7,7 +7,7 @@ public class FlowTests
     static Game Player(params string[] args)
     {
         var game = new Game(args);
-        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1");
+        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
         return game;
     }
 
@@ -79,7 +79,8 @@ public class FlowTests
         var game = Player(args);
         Main.main.player.SaveData.Level = level;
         Main.main.player.SaveData.NeedShowIntro = false;
-        game.Do("click btPlay", "wait 8");
+        // The story dialogue of her unlocked level 1, then the book tip, cover the map until closed.
+        game.Do("click btPlay", "wait 8", "click BoxDialog/btSkip", "wait 2", "click formHelpMap/btOk", "wait 1");
         Assert.Equal("map", Engine.CurrentScene);
         return game;
     }
@@ -90,6 +91,9 @@ public class FlowTests
         var game = OnTheMapAtLevel(15);
         game.Do("click btPlay", "wait 15");
         Assert.Equal("paywall", Engine.CurrentScene);
+        // The map's OnDisable kills every tween, the loading's fade-out of BlackFront with it, and
+        // the black front takes every click until the paywall fades it out on its own start.
+        if (Main.main.BlackFront.gameObject.activeSelf) { Main.main.FadeOutBlack(); game.Do("wait 0.5"); }
         Assert.Contains("PleaseWaitBlackLabel \"Purchasing...\"", game.Do("click btBuy", "wait 0.5", "look PleaseWait"));
         Assert.Contains("PleaseWaitBlackLabel \"The purchase failed.\"", game.Do("wait 1", "look PleaseWait"));
         Assert.False(Main.main.SaveData.UnlockedGame);

@@ -172,7 +172,8 @@ public class LevelTests
         Assert.Contains("lbMoviments \"1\"", look);
         Assert.Contains("lbRemainingMovements \"19\"", look);
         Assert.StartsWith("Level,Time,Movements,Movements Left,Score,Stars,Coins,Challenge Mode\r\n1,", File.ReadAllText(Path.Combine(game.SaveFolder, "log.csv")));
-        game.Do("click btContinue", "wait 8");
+        // The moves tip, shown once three moves are made, stands over the result until closed.
+        game.Do("click formHelp/btOk", "wait 1", "click btContinue", "wait 8");
         Assert.Equal("map", Engine.CurrentScene);
         Assert.True(Save.LevelInfo(1).Completed);
         Assert.Equal(2, Save.UnlockedLevel);

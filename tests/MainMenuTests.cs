@@ -59,7 +59,9 @@ public class MainMenuTests
 
         game.Do("click btChangePlayer", "wait 1", "click Player2", "click btDelete", "wait 1");
         Assert.Contains("\"Are you sure you want to delete the player Bob?\"", game.Do("look dialogDeletePlayer"));
-        Assert.Contains("btDelete (disabled)", game.Do("click dialogDeletePlayer/btOk", "wait 1", "look formPlayers"));
+        var look = game.Do("click dialogDeletePlayer/btOk", "wait 1", "look formPlayers");
+        Assert.Contains("btDelete (disabled)", look);
+        Assert.DoesNotContain("Bob", look);
         Assert.Equal("Ann", Main.main.player.SaveData.Name);
         Assert.Single(Main.main.SaveData.playerList);
 
@@ -68,6 +70,16 @@ public class MainMenuTests
             game.Do("click btChangePlayer", "wait 1", "click btNew", "wait 1", "type edName " + name, "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
         Assert.Contains("btNew (disabled)", game.Do("click btChangePlayer", "wait 1", "look formPlayers"));
         Assert.Equal(5, Saved(game).playerList.Count);
+        game.NoExceptions();
+    }
+
+    [Fact]
+    public void AnOpenDialogTakesTheClicksOfTheButtonsItCovers()
+    {
+        var game = new Game();
+        Assert.Contains("click btPlay: not taken", game.Do("wait 3", "click btPlay", "wait 1"));
+        Assert.True(MainMenu.instance.formCreatePlayer.gameObject.activeSelf);
+        Assert.Equal("mainmenu", Engine.CurrentScene);
         game.NoExceptions();
     }
 

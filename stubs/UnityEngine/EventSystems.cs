@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.EventSystems: EventSystem, input modules, event data, the pointer and
 // drag handler interfaces, ExecuteEvents and EventTrigger. There is no screen raycast: the host
-// names what lies under the pointer, and the module sends the handlers what Unity's mouse module
-// would (enter/exit along the hierarchy, down, up, click, begin-drag, drag, drop, end-drag).
+// names what lies under the pointer (a full-screen Graphic drawn above it takes its place), and the
+// module sends the handlers what Unity's mouse module would (enter/exit along the hierarchy, down,
+// up, click, begin-drag, drag, drop, end-drag).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -126,28 +127,69 @@ namespace UnityEngine.EventSystems
             selected = null;
         }
 
-        // Whether a UI raycast can hit go: it is active, and it or a child holds an enabled Graphic
-        // with raycastTarget under an enabled Canvas, with no CanvasGroup above that blocks raycasts.
+        // Whether a UI raycast can hit go: it is active, and it or a child holds a Graphic that a
+        // raycast hits (Hittable).
         public static bool IsRaycastTarget(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return false;
-            foreach (var g in go.GetComponentsInChildren<UI.Graphic>())
+            return go != null && go.activeInHierarchy && go.GetComponentsInChildren<UI.Graphic>().Any(Hittable);
+        }
+        // An enabled Graphic with raycastTarget under an enabled Canvas, with no CanvasGroup above
+        // that blocks raycasts.
+        static bool Hittable(UI.Graphic g)
+        {
+            if (!g.enabled || !g.raycastTarget) return false;
+            var canvas = g.GetComponentInParent<Canvas>();
+            if (canvas == null || !canvas.enabled) return false;
+            for (var t = g.transform; t != null; t = t.parent)
+                if (t.GetComponents<CanvasGroup>().Any(cg => !cg.blocksRaycasts)) return false;
+            return true;
+        }
+        // The topmost active Graphic that a raycast hits, stretched over the whole screen (anchors
+        // 0,0 to 1,1, not scaled to nothing), that draws above go: the raycast stops there, so go
+        // gets no pointer event. Null when nothing covers go.
+        public static GameObject Cover(GameObject go)
+        {
+            GameObject top = null;
+            foreach (var g in Engine.behaviours.OfType<UI.Graphic>())
             {
-                if (!g.enabled || !g.raycastTarget) continue;
-                var canvas = g.GetComponentInParent<Canvas>();
-                if (canvas == null || !canvas.enabled) continue;
-                bool blocked = false;
-                for (var t = g.transform; t != null && !blocked; t = t.parent)
-                    blocked = t.GetComponents<CanvasGroup>().Any(cg => !cg.blocksRaycasts);
-                if (!blocked) return true;
+                var rt = g.rectTransform;
+                if (g.destroyed || rt == null || !g.gameObject.activeInHierarchy) continue;
+                if (rt.anchorMin != new Vector2(0, 0) || rt.anchorMax != new Vector2(1, 1)) continue;
+                if (rt.lossyScale.x == 0 || rt.lossyScale.y == 0 || !Hittable(g)) continue;
+                if (Above(rt, go.transform) && (top == null || Above(rt, top.transform))) top = g.gameObject;
             }
-            return false;
+            return top;
+        }
+        // Whether a draws above b: its root canvas has a higher sorting order, or it comes later in
+        // the same canvas's hierarchy (a child after its parent, a sibling after the ones before it).
+        static bool Above(Transform a, Transform b)
+        {
+            Canvas ca = RootCanvas(a), cb = RootCanvas(b);
+            if (ca == null || cb == null) return false;
+            if (ca != cb) return ca.sortingOrder > cb.sortingOrder;
+            List<int> pa = Path(a), pb = Path(b);
+            for (int i = 0; i < Math.Min(pa.Count, pb.Count); i++)
+                if (pa[i] != pb[i]) return pa[i] > pb[i];
+            return pa.Count > pb.Count;
+        }
+        static Canvas RootCanvas(Transform t)
+        {
+            Canvas c = null;
+            for (; t != null; t = t.parent) c = t.GetComponent<Canvas>() ?? c;
+            return c;
+        }
+        static List<int> Path(Transform t)
+        {
+            var p = new List<int>();
+            for (; t != null; t = t.parent) p.Insert(0, t.GetSiblingIndex());
+            return p;
         }
 
         // Host: one mouse step. over = the object under the pointer (anything that is not a UI
-        // raycast target counts as no UI), pressed = left button state. Sets Input's mouse position
-        // and button 0 too, then lets the current input module process it. False when no
-        // EventSystem or no enabled pointer module is there to take UI input (input blocked).
+        // raycast target counts as no UI; a full-screen Graphic that covers it takes its place),
+        // pressed = left button state. Sets Input's mouse position and button 0 too, then lets the
+        // current input module process it. False when no EventSystem or no enabled pointer module
+        // is there to take UI input (input blocked).
         public static bool Pointer(GameObject over, Vector2 position, bool pressed)
         {
             Input.mousePosition = position;
@@ -158,11 +200,12 @@ namespace UnityEngine.EventSystems
             m.Process(over, position, pressed);
             return true;
         }
-        // Host: press and release on go at its position; true when the UI took it and go was hit.
+        // Host: press and release on go at its position; true when the UI took it and go was hit
+        // (a raycast target that nothing covers).
         public static bool Click(GameObject go)
         {
             Vector2 p = go.transform.position;
-            bool hit = IsRaycastTarget(go);
+            bool hit = IsRaycastTarget(go) && Cover(go) == null;
             return Pointer(go, p, true) && Pointer(go, p, false) && hit;
         }
     }
@@ -195,6 +238,7 @@ namespace UnityEngine.EventSystems
         public void Process(GameObject over, Vector2 position, bool pressed)
         {
             if (!EventSystem.IsRaycastTarget(over)) over = null;
+            else over = EventSystem.Cover(over) ?? over;
             var d = pointerData;
             d.button = PointerEventData.InputButton.Left;
             d.delta = position - d.position;
