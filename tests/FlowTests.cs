@@ -7,7 +7,7 @@ public class FlowTests
     static Game Player(params string[] args)
     {
         var game = new Game(args);
-        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1");
+        game.Do("wait 3", "type edName Ann", "click formCreatePlayer/btOk", "wait 1", "click formGameMode/Ok", "wait 1");
         return game;
     }
 
@@ -79,7 +79,8 @@ public class FlowTests
         var game = Player(args);
         Main.main.player.SaveData.Level = level;
         Main.main.player.SaveData.NeedShowIntro = false;
-        game.Do("click btPlay", "wait 8");
+        // The story dialogue of her unlocked level 1, then the book tip, cover the map until closed.
+        game.Do("click btPlay", "wait 8", "click BoxDialog/btSkip", "wait 2", "click formHelpMap/btOk", "wait 1");
         Assert.Equal("map", Engine.CurrentScene);
         return game;
     }
