@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DarkTonic.MasterAudio;
@@ -63,11 +64,17 @@ public class LevelTests
     public void EveryLevelFileLoadsWithItsGoalsObstaclesAndIngredients()
     {
         var game = AtLevel(1, NoHelp);
-        for (int level = 1; level <= 20; level++)
+        var found = new Dictionary<string, int>();
+        for (int level = 1; level <= 100; level++)
         {
             Play(game, level);
             Assert.Equal(level, B.Info.Level);
-            Assert.NotEmpty(LevelObjectives.instance.Objectives);
+            // A full board, a goal (at most the four that the result dialog shows), moves and a background.
+            Assert.All(B.Tabs.Cast<BoardTab>().Where(t => t.Visible), t => Assert.NotNull(t.Token));
+            Assert.InRange(LevelObjectives.instance.Objectives.Count, 1, 4);
+            Assert.True(B.Info.MovementsLimit > 0);
+            Assert.InRange(B.Info.Background, 1, 6);
+            foreach (var i in B.LevelItems.Items) found[i.Item] = (found.TryGetValue(i.Item, out var n) ? n : 0) + i.Qtde;
             var tokens = B.TokenList;
             if (level == 2 || level == 17) Assert.Equal(3, tokens.Count(t => t.Info.TipoToken == TipoToken.Gate));
             if (level == 3) Assert.Equal(6, B.Tabs.Cast<BoardTab>().Count(t => t.GoldTile > 0));
@@ -81,7 +88,12 @@ public class LevelTests
             if (level == 11) Assert.Equal("ingred_16x3 ingred_37x1", items);
             if (level == 20) Assert.Equal("ingred_05x3 ingred_36x3", items);
             if (level == 3 || level == 12) Assert.Equal("", items);
+            if (level == 21) Assert.Equal("ingred_26x3 ingred_39x3", items);
+            if (level == 100) Assert.Equal("ingred_19x7 ingred_31x4 ingred_35x4", items);
         }
+        // Together the levels hold just what the spell book's recipes need.
+        var needs = Save.SpellList.SelectMany(sp => sp.Ingredients).GroupBy(i => i.Name).ToDictionary(g => g.Key, g => g.Sum(i => i.Qtde));
+        Assert.Equal(needs.OrderBy(p => p.Key), found.OrderBy(p => p.Key));
         game.NoExceptions();
     }
 
