@@ -129,10 +129,10 @@ public class SettingsTests
     }
 
     [Theory]
-    [InlineData("GarriTix", true, "formExtrasComplete")]
-    [InlineData("MacGameStore", true, "formExtras")]
-    [InlineData("MacAppStore", false, "formExtras")]
-    public void PublisherSetsTheUnlockOfANewSaveAndTheExtras(string publisher, bool unlocked, string extras)
+    [InlineData(default(Publisher), true, "formExtrasComplete")]
+    [InlineData(Publisher.MacGameStore, true, "formExtras")]
+    [InlineData(Publisher.MacAppStore, false, "formExtras")]
+    public void PublisherSetsTheUnlockOfANewSaveAndTheExtras(Publisher publisher, bool unlocked, string extras)
     {
         var game = Player(null, "Publisher=" + publisher);
         Assert.Equal(unlocked, Main.main.SaveData.UnlockedGame);
