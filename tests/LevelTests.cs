@@ -72,6 +72,8 @@ public class LevelTests
             // A full board, a goal (at most the four that the result dialog shows), moves and a background.
             Assert.All(B.Tabs.Cast<BoardTab>().Where(t => t.Visible), t => Assert.NotNull(t.Token));
             Assert.InRange(LevelObjectives.instance.Objectives.Count, 1, 4);
+            // Gold pays its coins once, so no level can ask for it again on a second try.
+            Assert.Equal(0, B.Objectives.GoldTile.Qtde);
             Assert.True(B.Info.MovementsLimit > 0);
             Assert.InRange(B.Info.Background, 1, 6);
             foreach (var i in B.LevelItems.Items) found[i.Item] = (found.TryGetValue(i.Item, out var n) ? n : 0) + i.Qtde;

@@ -315,13 +315,11 @@ public class SpecialTests
     }
 
     [Fact]
-    public void GoldTilesPayIntoTheObjectiveAndTheCollectedListAndMetalIsBrokenFirst()
+    public void GoldTilesPayCoinsOnceAndMetalIsBrokenFirst()
     {
         var game = At(7);
         game.Do("wait 3", "click formPowerUpUnlocked/btOk", "wait 1");
         Assert.True(Power(LevelPowerUps.Torch).Unlocked);
-        Assert.Equal(6, B.Objectives.GoldTile.Qtde);
-        Assert.Contains("ObjectiveSprite sprite=golden_tile-coin", game.Do("look LeftBarLayout"));
         Line(game, 3, 5);
         Assert.Equal(3, B.Objectives.GoldTile.QtdeCompleted);
         Assert.Equal(new[] { "7_3_5", "7_4_5", "7_5_5" }, Save.GoldCollected.OrderBy(g => g));
@@ -332,6 +330,12 @@ public class SpecialTests
         Line(game, 2, 7);
         Assert.Equal(0, B.Tabs[2, 7].MetalTile);
         Assert.Equal(1, B.Objectives.Metal.QtdeCompleted);
+
+        // Played again, the collected tiles hold no gold, and every goal shown can still be met.
+        game.Do("open mainmenu", "wait 1", "open level", "wait 6");
+        Assert.Equal(3, B.Tabs.Cast<BoardTab>().Count(t => t.GoldTile > 0));
+        Assert.Equal(0, B.Tabs[4, 5].GoldTile);
+        Assert.DoesNotContain("golden_tile", game.Do("look LeftBarLayout"));
         game.NoExceptions();
     }
 
