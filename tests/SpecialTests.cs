@@ -331,7 +331,7 @@ public class SpecialTests
         Assert.Equal(0, B.Tabs[2, 7].MetalTile);
         Assert.Equal(1, B.Objectives.Metal.QtdeCompleted);
 
-        // Played again, the collected tiles hold no gold, and every goal shown can still be met.
+        // Played again, the collected tiles hold no gold, and no gold goal is shown that they would miss.
         game.Do("open mainmenu", "wait 1", "open level", "wait 6");
         Assert.Equal(3, B.Tabs.Cast<BoardTab>().Count(t => t.GoldTile > 0));
         Assert.Equal(0, B.Tabs[4, 5].GoldTile);
