@@ -402,13 +402,13 @@ public class Board : MonoBehaviour
 		
 	public void OnEnable()
 	{
-		StartCoroutine(CheckQuedasCombinacoes());
+		StartCoroutine("CheckQuedasCombinacoes");
 	}
 
 	public void OnDisable()
 	{
-		// StopCoroutine is given a new iterator instance here, not the one started in OnEnable.
-		StopCoroutine(CheckQuedasCombinacoes());
+		// Stopped by name, so the loop started in OnEnable is the one that stops.
+		StopCoroutine("CheckQuedasCombinacoes");
 	}
 
 	/// <summary>
@@ -1222,6 +1222,15 @@ public class Board : MonoBehaviour
 			}
 
 			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 2, Token1.Anexasdoem.Linha - 1))))
+			{
+				if (!OnlyCheck)
+				{
+					LevelInterface.instance.HintArrow.Show(HintArrowDirection.Up, Token1.transform.position);
+				}
+				return true;
+			}
+
+			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 2), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 3))))
 			{
 				if (!OnlyCheck)
 				{

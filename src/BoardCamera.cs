@@ -29,11 +29,18 @@ public class BoardCamera : MonoBehaviour {
 
     void Start()
     {
-        // Handlers are never removed, so a destroyed camera would still receive gesture events.
+        // The handlers are removed in OnDestroy, so a destroyed camera receives no gesture events.
         EasyTouch.On_PinchIn += ZoomIn;
         EasyTouch.On_PinchOut += ZoomOut;
         EasyTouch.On_Swipe2Fingers += Swipe;
         AnimationPosition = false;
+    }
+
+    void OnDestroy()
+    {
+        EasyTouch.On_PinchIn -= ZoomIn;
+        EasyTouch.On_PinchOut -= ZoomOut;
+        EasyTouch.On_Swipe2Fingers -= Swipe;
     }
 
     void Swipe(Gesture gesture)

@@ -747,9 +747,9 @@ public class BoardEditor : MonoBehaviour
 
     public void ShowHideAvailableTokens()
     {
-        // The Euler angle -90 set in Start reads back as 270, so a y of 270 means the panel is
-        // hidden and should rotate into view.
-        if (AvailableTokens.transform.eulerAngles.y == 270f)
+        // The Euler angle -90 set in Start reads back as about 270, so a y near 270 means the panel
+        // is hidden and should rotate into view.
+        if (System.Math.Abs(AvailableTokens.transform.eulerAngles.y - 270f) < 1f)
         {
             AvailableTokens.transform.DOLocalRotate(Vector3.zero, 0.5f).SetEase(Ease.OutBounce);
         }

@@ -5,8 +5,8 @@ using PathologicalGames;
 using DarkTonic.MasterAudio;
 
 /// <summary>
-/// Flies to a token, explodes, and once its particles are gone finishes the token and returns to
-/// the pool.
+/// Flies to a token, explodes, and once its particles are gone finishes a burned token and returns
+/// to the pool.
 /// </summary>
 public class BombParticle : MonoBehaviour {
 
@@ -52,12 +52,14 @@ public class BombParticle : MonoBehaviour {
         MasterAudio.PlaySound( "sfx_fireburn" );
 
 
+        bool burned = false;
         if ( Token ) {
 
             // Free plain tokens burn; others try to break what they hold and are killed only if
             // nothing broke.
             if ( Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TabObstacle.None ) {
                 Token.Burn();
+                burned = true;
             } else if ( Token.Anexasdoem != null ) {
                 if ( !Token.Anexasdoem.QuebraSeTiverAlgo() )
                     Token.Mata( 1f );
@@ -66,6 +68,9 @@ public class BombParticle : MonoBehaviour {
         }
 
         Token.Blocked = false;
+        // Only a burned token is left for Update to finish once the particles are gone.
+        if ( !burned )
+            Token = null;
         // The explosion effect returns to the pool after 3 s.
         PoolManager.Pools["BoardItems"].Despawn( _explosion, 3f );
     }

@@ -37,9 +37,9 @@ public class EditorLoadLevel : MonoBehaviour {
 			_bt.GetComponent<RectTransform>().localScale = Vector3.one;
 			string _name = Path.GetFileNameWithoutExtension(_f.Name);
 			_bt.GetComponent<Image>().sprite = this.base_blue;
-			// The current level is highlighted only if its number matches the file name as
-			// written, so a padded name like "007" never matches level 7.
-			if (Board.board.Info.Level.ToString() == _name) {
+			// The current level is highlighted when its number, padded as Save writes it, matches
+			// the file name, so level 7 matches "007".
+			if (Board.board.Info.Level.ToString("000") == _name) {
 				_bt.GetComponent<Image>().sprite = this.base_yellow;
 			}
 

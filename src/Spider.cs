@@ -83,10 +83,8 @@ public class Spider : MonoBehaviour {
 				Balancando = true;
 				transform.DOLocalRotate(new Vector3(0,0,-25),1.6f).SetEase(Ease.InOutSine);
 				transform.DOLocalRotate(new Vector3(0,0,25),3.2f).SetDelay(1.6f).SetEase(Ease.InOutSine);
-				transform.DOLocalRotate(new Vector3(0,0,0	),1.6f).SetDelay(4.8f).SetEase (Ease.InOutSine);
-				// Reset right after queuing the tweens, so the next swing starts a new 5–15 s
-				// countdown without waiting for the 6.4 s swing to end.
-				Balancando = false;
+				// The next 5–15 s countdown starts once the 6.4 s swing has ended.
+				transform.DOLocalRotate(new Vector3(0,0,0	),1.6f).SetDelay(4.8f).SetEase (Ease.InOutSine).OnComplete(() => Balancando = false);
 				NextBalancada = Random.Range (5, 15);
 			}
 		}
@@ -99,13 +97,13 @@ public class Spider : MonoBehaviour {
 
         int cont = 0;
         // Retries for a tile that is still, settled over 0.5 s, not swapping, not dying and not
-        // already blocked; gives up after 11 retries and webs nothing this turn.
+        // already blocked; gives up after 10 retries and webs nothing this turn.
         while ((Token.EmMovimento > 0) || (Token.TempoParado <= .5f) || (Token.FazendoSwapCom != null) || Token.Morrendo || Token.Blocked) {
-            Token = Board.board.RandomToken();
             cont += 1;
             if (cont > 10) {
                 break;
             }
+            Token = Board.board.RandomToken();
         }
         if (cont > 10) {
             return;

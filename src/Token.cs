@@ -283,6 +283,7 @@ public class Token : MonoBehaviour {
 		JaChecouLaterais=false;
 		tokenSprite.color=Color.white;
 		BlockedID=0;
+		DOTween.Kill(ItemSprite.transform);
 		ItemSprite.transform.localEulerAngles=Vector3.zero;
 		ItemSprite.transform.transform.localScale=Vector3.one*100;
 		ItemSprite.gameObject.SetActive(false);
@@ -369,8 +370,8 @@ public class Token : MonoBehaviour {
 				LevelObjectives.instance.LevelItemFound(ItemSprite.sprite.name);
 			}
 
-		// TotalTokensLivres is incremented in Init for plain tokens and when a web is broken. This
-		// decrement keeps the count in step when such a piece leaves.
+		// TotalTokensLivres is incremented in Init for plain tokens and level items and when a web
+		// is broken. This decrement keeps the count in step when such a piece leaves.
 		if(Info.TipoToken==TipoToken.Token || Info.TipoToken==TipoToken.LevelItem){
 			Board.board.TotalTokensLivres--;
 		}
@@ -923,7 +924,7 @@ public class Token : MonoBehaviour {
 			ItemSprite.transform.DOScale(new Vector3(85,85,85),4).SetEase(Ease.InOutSine).SetLoops(-1,LoopType.Yoyo);
 		}
 
-		if(_tipo==TipoToken.Token){
+		if(_tipo==TipoToken.Token || _tipo==TipoToken.LevelItem){
 			Board.board.TotalTokensLivres++;
 		}
 

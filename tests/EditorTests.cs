@@ -36,7 +36,7 @@ public class EditorTests
         game.Do("click btNew", "wait 0.1", "click btSaveAs", "wait 1", "click 29", "wait 1");
         Assert.Null(Tab(3, 3).Token);
         var list = game.Do("click btLoad", "wait 1", "look formLoad/Buttons");
-        Assert.Contains("029 sprite=base_blue", list);
+        Assert.Contains("029 sprite=base_yellow", list);
         Assert.Contains("030 sprite=base_blue", list);
         Assert.Contains("labelLevelName \"30\"", game.Do("click 030", "wait 1", "look labelLevelName"));
         Assert.Equal(TipoToken.Gate, Tab(3, 3).Token.Info.TipoToken);

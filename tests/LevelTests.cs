@@ -280,6 +280,9 @@ public class LevelTests
         game.Do("click btMenu", "wait 1", "click formMenu/btRestart", "wait 8");
         Assert.Equal("level", Engine.CurrentScene);
         Assert.Equal(0, B.Statistics.Movements);
+        // Only the new board camera takes the two-finger gestures.
+        var pinch = (Delegate)typeof(EasyTouch).GetField("On_PinchIn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.Same(BoardCamera.instance, pinch.GetInvocationList().Single().Target);
         game.Do("wait 3", "click btMenu", "wait 1", "click formMenu/btMap", "wait 8");
         Assert.Equal("map", Engine.CurrentScene);
         game.NoExceptions();

@@ -182,6 +182,15 @@ public class SpecialTests
         Assert.Equal("ice_obs_01", T(4, 3).tokenSprite.CurrentSprite.name);
         Line(game, 3, 4);
         Assert.Empty(Of(TipoToken.Ice));
+
+        // A bomb of PowerUp04 is one hit as well: the rock at the end of its row cracks and stays.
+        game.Do("open level", "wait 5");
+        var far = T(6, 6);
+        Move(game, (4, 6), (4, 5), (2, 5), (3, 5), (4, 4), (4, 3));
+        Assert.Equal(TipoToken.PowerUp04, T(4, 5).Info.TipoToken);
+        game.Do("drag " + T(4, 5).name + " " + T(4, 6).name, "wait 5");
+        Assert.Same(far, T(6, 6));
+        Assert.Equal("rock_02", far.tokenSprite.CurrentSprite.name);
         game.NoExceptions();
     }
 
