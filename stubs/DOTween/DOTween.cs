@@ -1,6 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): tweens advanced once per frame on Engine.Updating, with delay,
 // loops (Restart, Yoyo, Incremental; -1 endless), relative values, a plain ease curve (start and
-// end exact), OnStart/OnComplete, Kill(complete), DOTween.Kill/KillAll/IsTweening, DOVirtual.DelayedCall.
+// end exact), OnStart/OnComplete, SetTarget, Kill(complete), Rewind, DOTween.Kill/KillAll/IsTweening,
+// DOVirtual.DelayedCall.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +26,7 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool active = true, started, relative, unscaled, snap, shortest;
+        internal bool active = true, started, relative, unscaled, snap, shortest, paused;
         internal TweenCallback onStart, onComplete;
         internal Func<float[]> get;
         internal Action<float[]> set;
@@ -65,7 +66,7 @@ namespace DG.Tweening
 
         internal void Update()
         {
-            if (!active) return;
+            if (!active || paused) return;
             if (target is UnityEngine.Object o && !o) { active = false; return; }
             time += unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
             if (time < delay - 1e-5f) return;
@@ -82,9 +83,16 @@ namespace DG.Tweening
             active = false;
             Call(onComplete);
         }
+        internal void Rewind(bool includeDelay)
+        {
+            if (started) Apply(0, 0);
+            time = includeDelay ? 0 : delay;
+            paused = true;
+        }
+        // An endless tween cannot complete, as in DOTween.
         internal void Complete()
         {
-            if (!active) return;
+            if (!active || loops < 0) return;
             if (!started) { Begin(); if (!active) return; }
             Finish();
         }
@@ -201,17 +209,24 @@ namespace DG.Tweening
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.relative = isRelative; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+        // The object that DOTween.Kill(target) and IsTweening(target) find the tween by.
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
     }
 
     public static class TweenExtensions
     {
-        // Completing first sends the tween to its end (an endless one to the end of its first cycle,
-        // back at the start for Yoyo) and calls OnComplete.
+        // Completing first sends the tween to its end and calls OnComplete; an endless tween is killed
+        // where it stands.
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t == null) return;
             if (complete) t.Complete();
             t.active = false;
+        }
+        // Sends the tween back to its start values (before its delay too, unless told not) and pauses it.
+        public static void Rewind(this Tween t, bool includeDelay = true)
+        {
+            if (t != null && t.active) t.Rewind(includeDelay);
         }
     }
 }
