@@ -30,8 +30,9 @@ public class Credits : MonoBehaviour {
         // Scrolling starts after the 2 s logo fade and runs at constant speed for CreditsTime
         // seconds.
         Scroll.DOAnchorPos(new Vector3(0, MaxY, 0), CreditsTime).SetDelay(2).SetEase(Ease.Linear);
-        // This goes back automatically at CreditsTime + 2 s, when the scroll ends.
-        DOVirtual.DelayedCall(CreditsTime+2, Completed);
+        // This goes back automatically at CreditsTime + 2 s, when the scroll ends, unless a click
+        // skipped the credits before.
+        DOVirtual.DelayedCall(CreditsTime+2, Completed).SetTarget(this);
 	}
 
     void Update()
@@ -40,6 +41,7 @@ public class Credits : MonoBehaviour {
         // twice.
         if (Input.GetMouseButtonUp(0) && Loading.instance.LoadingNow == false)
         {
+            DOTween.Kill(this);
             Completed();
         }
     }

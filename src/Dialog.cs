@@ -98,7 +98,7 @@ public static class Dialogs
             // Any effect other than Fade slides down by 1000 units.
             default:
                 MasterAudio.PlaySound("sfx-frame-show");
-                _dialog.transform.DOMoveY(-1000, 0.5f).SetEase(Ease.InBack).SetDelay(0.2f).OnComplete(
+                _dialog.transform.DOMoveY(-1000, 0.5f).SetRelative().SetEase(Ease.InBack).SetDelay(0.2f).OnComplete(
                     () =>
                     {
                         // Moves back up by 1000 so the dialog rests at its original position for

@@ -94,6 +94,12 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
     public void OnPointerExit (PointerEventData eventData)
     {
-        Shake.Kill (true);
+        // The shake loops endlessly, which Kill (true) cannot complete, so it is rewound to where it
+        // started; the active button and one never entered have no shake.
+        if (Shake == null)
+            return;
+        Shake.Rewind ();
+        Shake.Kill ();
+        Shake = null;
     }
 }

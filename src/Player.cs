@@ -34,8 +34,9 @@ public class Player
     public void NextLevel()
     {
         SaveData.Level++;
-        // Unlocked level follows the current level even if it was higher before.
-        SaveData.UnlockedLevel = SaveData.Level;
+        // Unlocked level only ever grows, so replaying an earlier level doesn't lock later ones.
+        if (SaveData.Level > SaveData.UnlockedLevel)
+            SaveData.UnlockedLevel = SaveData.Level;
     }
     /// <summary>
     /// Gets or creates, so a power-up not saved yet is added locked, with 0 tokens and level 1.

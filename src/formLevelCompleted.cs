@@ -79,21 +79,21 @@ public class formLevelCompleted : MonoBehaviour
 
             labelScore.text = Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim).ToString();
             MasterAudio.PlaySound("sfx-results-number-increase");
-            // Each star shows once, the first frame the displayed score passes its threshold. The
+            // Each star shows once, the first frame the displayed score reaches its threshold. The
             // saved star count for the level is only raised to that value and never lowered.
-            if (!Star1.gameObject.activeSelf && Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim) > Board.board.Info.Star1Score)
+            if (!Star1.gameObject.activeSelf && Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim) >= Board.board.Info.Star1Score)
             {
                 ShowStar(Star1);
                 MasterAudio.PlaySound("1Star");
                 if (Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars <= 1) Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars = 1;
             }
-            if (!Star2.gameObject.activeSelf && Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim) > Board.board.Info.Star2Score)
+            if (!Star2.gameObject.activeSelf && Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim) >= Board.board.Info.Star2Score)
             {
                 ShowStar(Star2);
                 MasterAudio.PlaySound("2Star");
                 if (Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars <= 2) Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Stars = 2;
             }
-            if (!Star3.gameObject.activeSelf && Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim) > Board.board.Info.Star3Score)
+            if (!Star3.gameObject.activeSelf && Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim) >= Board.board.Info.Star3Score)
             {
                 ShowStar(Star3);
                 MasterAudio.PlaySound("3Star");

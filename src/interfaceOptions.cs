@@ -72,8 +72,12 @@ public class interfaceOptions : MonoBehaviour
         
         SFXVolume.value = Main.main.SaveData.SfxVolume;
         MusicVolume.value = Main.main.SaveData.MusicVolume;        
-        CbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
-        CbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
+        // The game mode, like show-help, belongs to the active player.
+        if (Main.main.player != null)
+        {
+            CbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
+            CbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
+        }
         UpdateFlagSprite();
 
         // Faz um backup das configurações somente na inicialização do options

@@ -71,6 +71,11 @@ public class FlowTests
         Assert.Equal("credits", Engine.CurrentScene);
         game.Do("wait 10");
         Assert.Equal("mainmenu", Engine.CurrentScene);
+        // A click just before the end skips once: the end's own call does not start the load over.
+        game.Do("click btExtras", "wait 1", "click Credits", "wait 44", "click Scroll", "wait 1.5");
+        Assert.Equal(1f, Loading.instance.LoadingGroup.alpha);
+        game.Do("wait 5");
+        Assert.Equal("mainmenu", Engine.CurrentScene);
         game.NoExceptions();
     }
 

@@ -213,6 +213,14 @@ public class LevelTests
         B.Statistics.Score = B.Info.Star1Score + 1;
         game.Do("key N", "wait 10");
         Assert.Equal(2, Save.LevelInfo(5).Stars);
+        // A score right on a threshold earns that star, shown and saved.
+        game.Do("click btContinue", "wait 8");
+        Play(game, 5);
+        B.Statistics.Score = B.Info.Star3Score;
+        game.Do("key N", "wait 10");
+        Assert.Equal(3, B.Statistics.Stars);
+        Assert.Equal(3, Save.LevelInfo(5).Stars);
+        Assert.True(formLevelCompleted.instance.Star3.gameObject.activeSelf);
         game.NoExceptions();
     }
 

@@ -32,7 +32,10 @@ public class MapTests
     public void NewPlayersFirstMapTellsDialogueOneThenShowsLevelOneCurrent()
     {
         var game = Saved();
-        var look = game.Do("open map", "wait 2.5", "look MapDialog");
+        game.Do("open map");
+        // The box rests above the canvas origin, as on a screen, and closing brings it back there.
+        Map.instance.MapDialog.transform.position = new Vector3(0, 300, 0);
+        var look = game.Do("wait 2.5", "look MapDialog");
         Assert.Contains("BoxDialogTitleLeftLabel \"char2\"", look);
         Assert.Contains("labelDialog \"dialog1\"", look);
         Assert.Contains("Char2", look);
@@ -40,6 +43,7 @@ public class MapTests
         Assert.Contains("BoxDialogTitleRightLabel \"char1\"", look);
         Assert.Contains("labelDialog \"dialog2\"", look);
         Assert.Contains("labelHelp \"help_book\"", game.Do("click btSkip", "wait 2", "look formHelpMap"));
+        Assert.Equal(300f, Map.instance.MapDialog.transform.position.y, 1);
         look = game.Do("click formHelpMap/btOk", "wait 1", "look Map");
         Assert.DoesNotContain("MapDialog", look);
         Assert.Contains("MapLevel1 sprite=level_current", look);
@@ -169,6 +173,10 @@ public class MapTests
         int sounds = MasterAudio.Played.Count;
         game.Do("click MapLevel6", "wait 0.5", "click MapLevel100", "wait 0.5");
         Assert.Equal(new[] { "sfx-levellocked", "sfx-levellocked" }, Sounds(sounds));
+        // The pointer on a button shakes it, and leaving it puts it back where it stood.
+        var at = GameHost.FindObject("MapLevel7").transform.localPosition;
+        game.Do("click MapLevel7", "wait 0.3", "move 0 0", "wait 0.1");
+        Assert.Equal(at, GameHost.FindObject("MapLevel7").transform.localPosition);
         Assert.Equal(5, Save.Level);
         Assert.Null(LoadingScreen.SceneToLoad);
         game.NoExceptions();
