@@ -8,8 +8,8 @@ public class ArrowHelp : MonoBehaviour
 
     public Tweener Arrow;
 
-    // Use this for initialization
-    private void Start()
+    // Built on each enable, as OnDisable kills it.
+    private void OnEnable()
     {
         // Moves by Offset from the current anchored position and back, forever, one second each
         // way.
@@ -21,8 +21,8 @@ public class ArrowHelp : MonoBehaviour
 
     public void OnDisable()
     {
-        // Kills the yoyo tween so it does not keep driving a disabled transform; Start does not
-        // recreate it on re-enable.
+        // Kills the yoyo tween so it does not keep driving a disabled transform; OnEnable builds it
+        // again from where the arrow is then put.
         DOTween.Kill(Arrow);
     }
 

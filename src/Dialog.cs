@@ -83,8 +83,8 @@ public static class Dialogs
     {
         if (Modals.Contains(_dialog))
             Modals.Remove(_dialog);
-        // Black is used without a null check here, unlike in ShowDialog.
-        DOTween.ToAlpha(() => _dialog.Black.color, x => _dialog.Black.color = x, 0f, 0.2f);
+        if (_dialog.Black)
+            DOTween.ToAlpha(() => _dialog.Black.color, x => _dialog.Black.color = x, 0f, 0.2f);
 
         switch (_dialog.ShowEffect)
         {

@@ -148,17 +148,18 @@ public class LevelInterface : MonoBehaviour
 		LevelStartText.transform.DOScale(Vector3.one, 1).SetDelay(0.5f).SetEase(Ease.OutBack);
 		LevelStartImage.transform.DOLocalRotate(new Vector3(0, 0, 180), 2.5f, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Incremental).SetRelative().SetEase(Ease.Linear);
 		DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.4f, 0.3f).SetDelay(0.5f);
-		// This looping yoyo and the looping rotate and scale keep running after the image is
-		// deactivated, because nothing kills them.
-		DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.2f, 1.0f).SetDelay(0.8f).SetLoops(-1, LoopType.Yoyo);
+		// This looping yoyo stops when the final fade starts, and the looping rotate and scale when
+		// it ends and the image is hidden.
+		DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.2f, 1.0f).SetDelay(0.8f).SetLoops(-1, LoopType.Yoyo).SetTarget(LevelStartImage);
 		LevelStartImage.transform.DOScale(Vector3.one * 0.9f, 0.5f).SetLoops(-1, LoopType.Yoyo);
 		LevelStartText.transform.DOScale(new Vector3(0, 0, 1), 1).SetDelay(2.5f).SetEase(Ease.InBack).OnComplete(() =>
 		{
 			LevelStartText.gameObject.SetActive(false);
 		});
 
-		DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0, 1).SetDelay(2.5f).OnComplete(() =>
+		DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0, 1).SetDelay(2.5f).OnStart(() => DOTween.Kill(LevelStartImage)).OnComplete(() =>
 		{
+			DOTween.Kill(LevelStartImage.transform);
 			LevelStartImage.gameObject.SetActive(false);
 			CheckUnlockPower();
 			Playing = true;

@@ -116,18 +116,20 @@ public class LevelObjective : MonoBehaviour, IPointerExitHandler, IPointerEnterH
 	{
 		if (ObjectiveItem.Item != string.Empty)
 		{
+			// A fade still running from the last exit would hide the panel again.
+			DOTween.Kill(Help);
 			Help.gameObject.SetActive(true);
 			Help.alpha = 0;
             HelpText.text = I2.Loc.LocalizationManager.GetTermTranslation(ObjectiveItem.Item);
 
-			DOTween.To(() => Help.alpha, x => Help.alpha = x, 1, 0.4f);
+			DOTween.To(() => Help.alpha, x => Help.alpha = x, 1, 0.4f).SetTarget(Help);
 		}
 
 	}
 
 	public void OnPointerExit(PointerEventData eventData)
 	{
-        DOTween.To(() => Help.alpha, x => Help.alpha = x, 0, 0.1f).OnComplete(() =>
+        DOTween.To(() => Help.alpha, x => Help.alpha = x, 0, 0.1f).SetTarget(Help).OnComplete(() =>
         { 
             Help.gameObject.SetActive(false);
         });

@@ -588,7 +588,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
             // it otherwise.
             LevelPowerUpBar.instance.Help.transform.position = transform.position.y > -300 ? new Vector3(LevelPowerUpBar.instance.Help.transform.position.x, transform.position.y-75, -1f) : new Vector3(LevelPowerUpBar.instance.Help.transform.position.x, transform.position.y+85, -1f);;
 
-            DOTween.To(() => LevelPowerUpBar.instance.Help.alpha, x => LevelPowerUpBar.instance.Help.alpha = x, 0.95f, 0.3f);
+            DOTween.To(() => LevelPowerUpBar.instance.Help.alpha, x => LevelPowerUpBar.instance.Help.alpha = x, 0.95f, 0.3f).SetTarget(LevelPowerUpBar.instance.Help);
 
             switch (PowerUp)
             {

@@ -26,7 +26,7 @@ public class ScoreEffect : MonoBehaviour
     public static void Spawn(float _score, Vector3 _position, float Multiplier = 1)
     {
         ScoreEffect score = PoolManager.Pools["BoardItems"].Spawn("prefab_score", _position, Quaternion.identity).GetComponent<ScoreEffect>();
-        score.Animate((int) _score, Multiplier);
+        score.Animate(_score, Multiplier);
         // Sorting order 10 keeps the label drawn above board items.
         score.label.gameObject.GetComponent<Renderer>().sortingOrder = 10;
 
@@ -43,9 +43,8 @@ public class ScoreEffect : MonoBehaviour
 
     void Animate(float score, float BonusMultiplier)
     {
-        // Score is already truncated in Spawn before being multiplied here, so the shown text can
-        // differ from the credited total.
-        label.text = "+" + score * BonusMultiplier;
+        // Truncated after the multiplying, as Spawn credits it, so the text shows the amount added.
+        label.text = "+" + (int) (score * BonusMultiplier);
         label.transform.localScale =  new Vector3(0, 0, 1);
         label.color = new Color(label.color.r, label.color.g, label.color.b, 1);
 

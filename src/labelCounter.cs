@@ -18,6 +18,7 @@ public class labelCounter : MonoBehaviour
         {
             // On the first set the label shows the value at once; later changes animate from the
             // old value over one second.
+            DOTween.Kill(this);
             _oldvalue = _value;
             _value = value;
             if (!Started)
@@ -29,10 +30,10 @@ public class labelCounter : MonoBehaviour
                 DOTween.To(() => _oldvalue, x =>
                 {
                     // The tween overwrites _value while it runs, so a set made during an animation
-                    // starts from the displayed number.
+                    // stops it and starts from the displayed number.
                     _value = x;
                     updatelabel(_value);
-                }, _value, 1f);
+                }, _value, 1f).SetTarget(this);
         }
     }
 
