@@ -212,6 +212,7 @@ public static class GameHost
     /// An active object by name, or by a path of names from a root.
     public static GameObject FindObject(string name)
     {
+        if (name == null) return null;
         foreach (var root in Roots())
         {
             var t = Search(root.transform, name);

@@ -13,6 +13,9 @@ public class StartTests
         var look = game.Do("wait 2.5", "look");
         Assert.Contains("formCreatePlayer", look);
         Assert.Contains("edWelcome \"Welcome, Player!\"", look);
+        // A command without its name is answered as a name that matches nothing.
+        Assert.Contains("not found", game.Do("click"));
+        Assert.Contains("formCreatePlayer", game.Do("look formCreatePlayer"));
         game.NoExceptions();
     }
 }
