@@ -382,8 +382,8 @@ public class BoardTab : MonoBehaviour {
 		}
 		Board.board.LastSpawnTickCount = 0;
 
-		GameObject _token = PoolManager.Pools["BoardItems"].Spawn( "Token" ).gameObject;
-		_token.GetComponent<Token>().Init( this, FadeIn, _tipo, LevelItemSprite );
+		GameObject tokenObject = PoolManager.Pools["BoardItems"].Spawn( "Token" ).gameObject;
+		tokenObject.GetComponent<Token>().Init( this, FadeIn, _tipo, LevelItemSprite );
 
 		// Token.Init is expected to attach the new token to this tab; the return value is whatever
 		// Token holds afterwards.
@@ -504,8 +504,7 @@ public class BoardTab : MonoBehaviour {
 	}
 
 	public bool TemTokenNaoPodeCair() {
-		bool result = Token != null && !Token.PodeCair();
-		return result;
+		return Token != null && !Token.PodeCair();
 	}
 
 	/// <summary>
@@ -717,7 +716,7 @@ public class BoardTab : MonoBehaviour {
 
 	public void KillGoldTile() {
 
-		LevelObjective o = LevelObjectives.instance.GetSpecialObjective( Board.board.Objectives.GoldTile );
+		LevelObjective goldObjective = LevelObjectives.instance.GetSpecialObjective( Board.board.Objectives.GoldTile );
 
 		GoldTile--;
 		CoinBonus.Spawn( 50f, Board.board.BoardToInterfacePos( transform.position ) );
