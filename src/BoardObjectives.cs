@@ -26,10 +26,10 @@ public class BoardLevelItems
         {
             if (x.Item == _ItemName) return x;
         }
-        var i = new BoardLevelItem();
-        i.Item = _ItemName;
-        Items.Add(i);
-        return i;
+        var newItem = new BoardLevelItem();
+        newItem.Item = _ItemName;
+        Items.Add(newItem);
+        return newItem;
     }
 
     /// <summary>
