@@ -1,4 +1,4 @@
-// Saved by number in the level files. Every value from PowerUp01 (7) on is a power-up: the code tests >= 7.
+// Saved by number in the level files. Every value from PowerUp01 (7) on is a power-up: the code tests >= PowerUp01.
 public enum TipoToken
 {
     Token,

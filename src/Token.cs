@@ -445,7 +445,7 @@ public class Token : MonoBehaviour {
 		}
 		// Enum values of 7 and above are power-ups. Tapping an already selected power-up triggers
 		// it.
-		if(Board.board.TokenSelecionado==this && (int)Info.TipoToken>=7){
+		if(Board.board.TokenSelecionado==this && (int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 			ExplodePowerUp();
 		}
         if(PodeFocar()){
@@ -572,12 +572,12 @@ public class Token : MonoBehaviour {
 		// Otherwise the pieces move back and the wrong-move sound plays.
 		if(CombinandoComTotal==0 && FazendoSwapCom.CombinandoComTotal==0){
 
-			if((int)Info.TipoToken>=7){
+			if((int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 				ExplodePowerUp();
-				if((int)FazendoSwapCom.Info.TipoToken>=7)
+				if((int)FazendoSwapCom.Info.TipoToken>=(int)TipoToken.PowerUp01)
 				FazendoSwapCom.ExplodePowerUp();
 			}else
-			if((int)FazendoSwapCom.Info.TipoToken>=7){
+			if((int)FazendoSwapCom.Info.TipoToken>=(int)TipoToken.PowerUp01){
 				FazendoSwapCom.ExplodePowerUp();
 			}else{				
 				TrocaPosicoes(FazendoSwapCom,true);
@@ -586,10 +586,10 @@ public class Token : MonoBehaviour {
 			FazendoSwapCom.FazendoSwapCom=null;
 			FazendoSwapCom=null;
 		}else{
-			if((int)Info.TipoToken>=7){
+			if((int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 				ExplodePowerUp();
 			}
-			if((int)FazendoSwapCom.Info.TipoToken>=7){
+			if((int)FazendoSwapCom.Info.TipoToken>=(int)TipoToken.PowerUp01){
 				FazendoSwapCom.ExplodePowerUp();
 			}
 			// CombinandoCom is cleared here and the lines are not removed. The actual match
@@ -900,7 +900,7 @@ public class Token : MonoBehaviour {
 
 		// Power-ups grow in from zero scale. AnimandoTween keeps them from being focused or killed
 		// until the grow finishes.
-		if((int)_tipo>=7){
+		if((int)_tipo>=(int)TipoToken.PowerUp01){
 			AnimandoTween=true;
 			tokenSprite.transform.localScale=new Vector3(0,0,1);
 			tokenSprite.transform.DOScale(Vector3.one,0.5f).SetEase(Ease.OutBack).OnComplete(()=>{AnimandoTween=false;});
@@ -1069,7 +1069,7 @@ public class Token : MonoBehaviour {
 
 	bool TemPowerUp(List<Token> tokensAMatar){
 		foreach(Token t in tokensAMatar){
-			if((int)t.Info.TipoToken>=7){
+			if((int)t.Info.TipoToken>=(int)TipoToken.PowerUp01){
 				return true;
 			}
 		}
@@ -1153,7 +1153,7 @@ public class Token : MonoBehaviour {
 
 		if(Aparecendo || (EmMovimento>0 && AnimandoTween)){ return false; }
 
-		if((int)Info.TipoToken>=7){
+		if((int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 			ExplodePowerUp();
 			return false;
 		}
@@ -1375,7 +1375,7 @@ public class Token : MonoBehaviour {
 		}
 		// An imp only takes over an idle, free plain token or power-up. It despawns that piece,
 		// and OnDespawned spawns the imp on its tile.
-		if(Info.TipoToken==TipoToken.Token || (int)Info.TipoToken>=7){
+		if(Info.TipoToken==TipoToken.Token || (int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 			if(PodeFocar()){
 				SpawnAoMorrer="Imp";
 				Despawn();
