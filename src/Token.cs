@@ -179,10 +179,10 @@ public class Token : MonoBehaviour {
 			}
 			break;
 		}
-		float delay1=0;
-		float delay2=0;
-		float delay3=0;
-		float delay4=0;
+		float delayRight=0;
+		float delayLeft=0;
+		float delayUp=0;
+		float delayDown=0;
 		float delay=0;
 		// The shared random ID tags every piece hit by this blast. QuebraAnexadoLaterais passes it
 		// to neighbouring tiles, so one blast breaks each obstacle only once.
@@ -205,10 +205,10 @@ public class Token : MonoBehaviour {
                     // Each direction has its own running delay, so a row or column clears outward
                     // in a wave. For example, the pieces to the right get delays of 0, 0.02, 0.04,
                     // and so on.
-                    if(Anexasdoem.Coluna<match.Coluna){ delay=delay1; delay1+=0.02f; } else
-					if(Anexasdoem.Coluna>match.Coluna){ delay=delay2; delay2+=0.01f; } else
-					if(Anexasdoem.Linha>match.Linha){ delay=delay3; delay3+=0.01f; } else
-					if(Anexasdoem.Linha<match.Linha){ delay=delay4; delay4+=0.01f; }
+                    if(Anexasdoem.Coluna<match.Coluna){ delay=delayRight; delayRight+=0.02f; } else
+					if(Anexasdoem.Coluna>match.Coluna){ delay=delayLeft; delayLeft+=0.01f; } else
+					if(Anexasdoem.Linha>match.Linha){ delay=delayUp; delayUp+=0.01f; } else
+					if(Anexasdoem.Linha<match.Linha){ delay=delayDown; delayDown+=0.01f; }
                     BombParticle bomb=PoolManager.Pools["BoardItems"].Spawn("BombParticle",transform.position,Quaternion.identity).GetComponent<BombParticle>();
                     bomb.Play(match.Token,delay);
                     match.Token.SetBlocked("ExplodePowerUp - PowerUp");
@@ -542,12 +542,12 @@ public class Token : MonoBehaviour {
 		FazendoSwapCom=trocaCom;
 		trocaCom.FazendoSwapCom=this;
 
-		BoardTab temp=trocaCom.Anexasdoem;
-		BoardTab temp2=Anexasdoem;
+		BoardTab otherTab=trocaCom.Anexasdoem;
+		BoardTab ownTab=Anexasdoem;
 		trocaCom.Anexasdoem=null;
 		Anexasdoem=null;
-		Anexasdoem=temp;
-		trocaCom.Anexasdoem=temp2;
+		Anexasdoem=otherTab;
+		trocaCom.Anexasdoem=ownTab;
 		float time=0.2f;
 		if(!Voltando){
 			transform.DOMove(trocaCom.transform.position,time).OnComplete(()=>{
