@@ -53,8 +53,8 @@ public class Spider : MonoBehaviour {
             LevelPowerUpBar.instance.ActivePowerUp.PowerUpSave.Tokens = 0;
             LevelPowerUpBar.instance.ActivePowerUp.OnEndDrag(null);
         }
-        Fire.gameObject.SetActive(true);
-        Smoke.gameObject.SetActive(true);
+        Fire.SetActive(true);
+        Smoke.SetActive(true);
         DOTween.ToAlpha(() => Sprite.color, x => Sprite.color = x, 0, 2);
         // Disabled after 4 s so the 2 s fade plus fire and smoke can play; being disabled drops it
         // from SpiderList.
@@ -115,10 +115,10 @@ public class Spider : MonoBehaviour {
             Token.SetBlocked("SpiderWeb");
             MasterAudio.PlaySound("web_throw", 1f, null, time);
             Transform Teia = PoolManager.Pools["BoardItems"].Spawn("Teia", Board.board.InterfaceToBoardPos(Utils.Translate(transform.position, 0, -60, 0)), transform.rotation);
-            Teia.transform.localScale = new Vector3(0, 0, 1);
-            Teia.transform.DOScale(Vector3.one * 100, .5f).SetEase(Ease.OutBack).SetDelay(time);
-            Teia.transform.DOMove(Token.transform.position, 1f).SetEase(Ease.InOutSine).SetDelay(time);
-            Teia.transform.DOLocalRotate(new Vector3(0, 0, 720), 1f, RotateMode.FastBeyond360).SetDelay(time).SetEase(Ease.InOutSine).OnComplete(() => {
+            Teia.localScale = new Vector3(0, 0, 1);
+            Teia.DOScale(Vector3.one * 100, .5f).SetEase(Ease.OutBack).SetDelay(time);
+            Teia.DOMove(Token.transform.position, 1f).SetEase(Ease.InOutSine).SetDelay(time);
+            Teia.DOLocalRotate(new Vector3(0, 0, 720), 1f, RotateMode.FastBeyond360).SetDelay(time).SetEase(Ease.InOutSine).OnComplete(() => {
                 Token.PresoPattern = TabObstacle.Web;
                 Board.board.TotalCurrentWebs++;
                 Board.board.TotalTokensLivres--;

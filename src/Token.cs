@@ -285,7 +285,7 @@ public class Token : MonoBehaviour {
 		BlockedID=0;
 		DOTween.Kill(ItemSprite.transform);
 		ItemSprite.transform.localEulerAngles=Vector3.zero;
-		ItemSprite.transform.transform.localScale=Vector3.one*100;
+		ItemSprite.transform.localScale=Vector3.one*100;
 		ItemSprite.gameObject.SetActive(false);
 		Info.PodeCair=true;
 		transform.eulerAngles=Vector3.zero;
@@ -663,13 +663,13 @@ public class Token : MonoBehaviour {
 
         if(LevelPowerUpBar.instance){
             if(LevelPowerUpBar.instance.ActivePowerUp==null){
-                FocoPoder.gameObject.SetActive(false);
-				FocoPoderTop.gameObject.SetActive(false);
-				NotValid.gameObject.SetActive(false);
+                FocoPoder.SetActive(false);
+				FocoPoderTop.SetActive(false);
+				NotValid.SetActive(false);
             }else{
-                FocoPoder.gameObject.SetActive((LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Swap || LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Lightning) && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
-                FocoPoderTop.gameObject.SetActive(LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Swap && LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Lightning && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
-                NotValid.gameObject.SetActive(Board.board.TokenMouseOver==this && !LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+                FocoPoder.SetActive((LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Swap || LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Lightning) && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+                FocoPoderTop.SetActive(LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Swap && LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Lightning && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+                NotValid.SetActive(Board.board.TokenMouseOver==this && !LevelPowerUpBar.instance.TokensAfetados.Contains(this));
             }
         }
 
@@ -693,9 +693,9 @@ public class Token : MonoBehaviour {
 						transform.localScale=new Vector3(0,0,1);
 						LevelItemFound.GetComponent<SpriteRenderer>().sprite=ItemSprite.sprite;
 						float time=UnityEngine.Random.Range(1f,1.5f);
-						LevelItemFound.transform.localScale=Vector3.one*100;
+						LevelItemFound.localScale=Vector3.one*100;
 						LevelItemFound.DOScale(new Vector3(110,110,110),1*time).SetEase(Ease.OutBounce);
-						LevelItemFound.transform.position=new Vector3(LevelItemFound.transform.position.x,LevelItemFound.transform.position.y,objetive.transform.position.z);
+						LevelItemFound.position=new Vector3(LevelItemFound.position.x,LevelItemFound.position.y,objetive.transform.position.z);
 						LevelItemFound.DOLocalMove(new Vector3(UnityEngine.Random.Range(-150,150),UnityEngine.Random.Range(0,150),0),0.9f*time).SetRelative(true).SetEase(Ease.InOutSine);
 						LevelItemFound.DOMove(objetive.transform.position,1*time).SetDelay(1*time).SetEase(Ease.InOutSine);
 						LevelItemFound.DOScale(new Vector3(0,0,1),0.5f*time).SetDelay(1.5f*time).SetEase(Ease.InBack).OnComplete(()=>{
@@ -787,7 +787,7 @@ public class Token : MonoBehaviour {
 			// upward uses a fixed 300 units per second and is capped at 30 above the tile. While a
 			// DOTween tween runs, the tween owns the position.
 			if(_transform.position.y!=Anexasdoem.cachedTrasnform.position.y  || _transform.position.x!=Anexasdoem.cachedTrasnform.position.x){
-                if(!DOTween.IsTweening(transform.transform)){
+                if(!DOTween.IsTweening(transform)){
 
 				if(_transform.position.y!=Anexasdoem.cachedTrasnform.position.y){
 					if(_transform.position.y>Anexasdoem.cachedTrasnform.position.y){
