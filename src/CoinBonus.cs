@@ -67,10 +67,10 @@ public class CoinBonus : MonoBehaviour
         transform.DOScale(Vector3.one * 100 * 0.75f, 0.5f * Speed).SetDelay(0.1f * Speed).SetEase(Ease.OutBack);
         // Shrink starts 0.5s before the move ends, e.g. Speed 1.2 gives a delay of 0.7s, so it
         // finishes exactly as the coin reaches the label.
-        transform.DOScale(Vector3.one * 10, 0.5f).SetEase(Ease.InBack).SetDelay(((1 * Speed) - 0.5f)).OnComplete(Some);
+        transform.DOScale(Vector3.one * 10, 0.5f).SetEase(Ease.InBack).SetDelay(((1 * Speed) - 0.5f)).OnComplete(Finish);
     }
 
-    private void Some ()
+    private void Finish ()
     {
         MasterAudio.PlaySound("sfx-coins");
         Board.board.Statistics.CoinsAnimating -= Coins;

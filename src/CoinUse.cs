@@ -38,10 +38,10 @@ public class CoinUse : MonoBehaviour
         transform.DOLocalMoveY(20 + Speed * 50, 1 * Speed).SetRelative();
         transform.DOScale(Vector3.one * 0.75f, 0.5f * Speed).SetDelay(0.1f * Speed).SetEase(Ease.OutBack);
         // Collapses to zero after Speed seconds, then returns to the pool.
-        transform.DOScale(new Vector3(0, 0, 1), 0.2f * Speed).SetEase(Ease.InBack).SetDelay(1 * Speed).OnComplete(Some);
+        transform.DOScale(new Vector3(0, 0, 1), 0.2f * Speed).SetEase(Ease.InBack).SetDelay(1 * Speed).OnComplete(Finish);
     }
 
-    private void Some ()
+    private void Finish ()
     {
         DOTween.Kill(LevelInterface.instance.labelCoin.transform, true);
         PoolManager.Pools["BoardItems"].Despawn(transform);

@@ -57,13 +57,13 @@ public class ScoreEffect : MonoBehaviour
         // Despawns after the 2 second rise; both fades end at 1.5s, before that.
         transform.DOLocalMoveY(50, 2).SetRelative().OnComplete(()=>
         {
-            Some();
+            Finish();
         });
         label.transform.DOScale(Vector3.one, 0.5f).SetDelay(0.1f).SetEase(Ease.OutBack);
         DOTween.ToAlpha(() => label.color, x => label.color = x, 0, 0.8f).SetDelay(0.7f);
     }
 
-    private void Some()
+    private void Finish()
     {
         PoolManager.Pools["BoardItems"].Despawn(transform);
     }
