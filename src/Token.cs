@@ -179,10 +179,10 @@ public class Token : MonoBehaviour {
 			}
 			break;
 		}
-		float delay1=0;
-		float delay2=0;
-		float delay3=0;
-		float delay4=0;
+		float delayRight=0;
+		float delayLeft=0;
+		float delayUp=0;
+		float delayDown=0;
 		float delay=0;
 		// The shared random ID tags every piece hit by this blast. QuebraAnexadoLaterais passes it
 		// to neighbouring tiles, so one blast breaks each obstacle only once.
@@ -205,10 +205,10 @@ public class Token : MonoBehaviour {
                     // Each direction has its own running delay, so a row or column clears outward
                     // in a wave. For example, the pieces to the right get delays of 0, 0.02, 0.04,
                     // and so on.
-                    if(Anexasdoem.Coluna<match.Coluna){ delay=delay1; delay1+=0.02f; } else
-					if(Anexasdoem.Coluna>match.Coluna){ delay=delay2; delay2+=0.01f; } else
-					if(Anexasdoem.Linha>match.Linha){ delay=delay3; delay3+=0.01f; } else
-					if(Anexasdoem.Linha<match.Linha){ delay=delay4; delay4+=0.01f; }
+                    if(Anexasdoem.Coluna<match.Coluna){ delay=delayRight; delayRight+=0.02f; } else
+					if(Anexasdoem.Coluna>match.Coluna){ delay=delayLeft; delayLeft+=0.01f; } else
+					if(Anexasdoem.Linha>match.Linha){ delay=delayUp; delayUp+=0.01f; } else
+					if(Anexasdoem.Linha<match.Linha){ delay=delayDown; delayDown+=0.01f; }
                     BombParticle bomb=PoolManager.Pools["BoardItems"].Spawn("BombParticle",transform.position,Quaternion.identity).GetComponent<BombParticle>();
                     bomb.Play(match.Token,delay);
                     match.Token.SetBlocked("ExplodePowerUp - PowerUp");
@@ -285,7 +285,7 @@ public class Token : MonoBehaviour {
 		BlockedID=0;
 		DOTween.Kill(ItemSprite.transform);
 		ItemSprite.transform.localEulerAngles=Vector3.zero;
-		ItemSprite.transform.transform.localScale=Vector3.one*100;
+		ItemSprite.transform.localScale=Vector3.one*100;
 		ItemSprite.gameObject.SetActive(false);
 		Info.PodeCair=true;
 		transform.eulerAngles=Vector3.zero;
@@ -445,7 +445,7 @@ public class Token : MonoBehaviour {
 		}
 		// Enum values of 7 and above are power-ups. Tapping an already selected power-up triggers
 		// it.
-		if(Board.board.TokenSelecionado==this && (int)Info.TipoToken>=7){
+		if(Board.board.TokenSelecionado==this && (int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 			ExplodePowerUp();
 		}
         if(PodeFocar()){
@@ -542,12 +542,12 @@ public class Token : MonoBehaviour {
 		FazendoSwapCom=trocaCom;
 		trocaCom.FazendoSwapCom=this;
 
-		BoardTab temp=trocaCom.Anexasdoem;
-		BoardTab temp2=Anexasdoem;
+		BoardTab otherTab=trocaCom.Anexasdoem;
+		BoardTab ownTab=Anexasdoem;
 		trocaCom.Anexasdoem=null;
 		Anexasdoem=null;
-		Anexasdoem=temp;
-		trocaCom.Anexasdoem=temp2;
+		Anexasdoem=otherTab;
+		trocaCom.Anexasdoem=ownTab;
 		float time=0.2f;
 		if(!Voltando){
 			transform.DOMove(trocaCom.transform.position,time).OnComplete(()=>{
@@ -572,12 +572,12 @@ public class Token : MonoBehaviour {
 		// Otherwise the pieces move back and the wrong-move sound plays.
 		if(CombinandoComTotal==0 && FazendoSwapCom.CombinandoComTotal==0){
 
-			if((int)Info.TipoToken>=7){
+			if((int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 				ExplodePowerUp();
-				if((int)FazendoSwapCom.Info.TipoToken>=7)
+				if((int)FazendoSwapCom.Info.TipoToken>=(int)TipoToken.PowerUp01)
 				FazendoSwapCom.ExplodePowerUp();
 			}else
-			if((int)FazendoSwapCom.Info.TipoToken>=7){
+			if((int)FazendoSwapCom.Info.TipoToken>=(int)TipoToken.PowerUp01){
 				FazendoSwapCom.ExplodePowerUp();
 			}else{				
 				TrocaPosicoes(FazendoSwapCom,true);
@@ -586,10 +586,10 @@ public class Token : MonoBehaviour {
 			FazendoSwapCom.FazendoSwapCom=null;
 			FazendoSwapCom=null;
 		}else{
-			if((int)Info.TipoToken>=7){
+			if((int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 				ExplodePowerUp();
 			}
-			if((int)FazendoSwapCom.Info.TipoToken>=7){
+			if((int)FazendoSwapCom.Info.TipoToken>=(int)TipoToken.PowerUp01){
 				FazendoSwapCom.ExplodePowerUp();
 			}
 			// CombinandoCom is cleared here and the lines are not removed. The actual match
@@ -663,13 +663,13 @@ public class Token : MonoBehaviour {
 
         if(LevelPowerUpBar.instance){
             if(LevelPowerUpBar.instance.ActivePowerUp==null){
-                FocoPoder.gameObject.SetActive(false);
-				FocoPoderTop.gameObject.SetActive(false);
-				NotValid.gameObject.SetActive(false);
+                FocoPoder.SetActive(false);
+				FocoPoderTop.SetActive(false);
+				NotValid.SetActive(false);
             }else{
-                FocoPoder.gameObject.SetActive((LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Swap || LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Lightning) && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
-                FocoPoderTop.gameObject.SetActive(LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Swap && LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Lightning && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
-                NotValid.gameObject.SetActive(Board.board.TokenMouseOver==this && !LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+                FocoPoder.SetActive((LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Swap || LevelPowerUpBar.instance.ActivePowerUp.PowerUp==LevelPowerUps.Lightning) && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+                FocoPoderTop.SetActive(LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Swap && LevelPowerUpBar.instance.ActivePowerUp.PowerUp!=LevelPowerUps.Lightning && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+                NotValid.SetActive(Board.board.TokenMouseOver==this && !LevelPowerUpBar.instance.TokensAfetados.Contains(this));
             }
         }
 
@@ -693,9 +693,9 @@ public class Token : MonoBehaviour {
 						transform.localScale=new Vector3(0,0,1);
 						LevelItemFound.GetComponent<SpriteRenderer>().sprite=ItemSprite.sprite;
 						float time=UnityEngine.Random.Range(1f,1.5f);
-						LevelItemFound.transform.localScale=Vector3.one*100;
+						LevelItemFound.localScale=Vector3.one*100;
 						LevelItemFound.DOScale(new Vector3(110,110,110),1*time).SetEase(Ease.OutBounce);
-						LevelItemFound.transform.position=new Vector3(LevelItemFound.transform.position.x,LevelItemFound.transform.position.y,objetive.transform.position.z);
+						LevelItemFound.position=new Vector3(LevelItemFound.position.x,LevelItemFound.position.y,objetive.transform.position.z);
 						LevelItemFound.DOLocalMove(new Vector3(UnityEngine.Random.Range(-150,150),UnityEngine.Random.Range(0,150),0),0.9f*time).SetRelative(true).SetEase(Ease.InOutSine);
 						LevelItemFound.DOMove(objetive.transform.position,1*time).SetDelay(1*time).SetEase(Ease.InOutSine);
 						LevelItemFound.DOScale(new Vector3(0,0,1),0.5f*time).SetDelay(1.5f*time).SetEase(Ease.InBack).OnComplete(()=>{
@@ -787,7 +787,7 @@ public class Token : MonoBehaviour {
 			// upward uses a fixed 300 units per second and is capped at 30 above the tile. While a
 			// DOTween tween runs, the tween owns the position.
 			if(_transform.position.y!=Anexasdoem.cachedTrasnform.position.y  || _transform.position.x!=Anexasdoem.cachedTrasnform.position.x){
-                if(!DOTween.IsTweening(transform.transform)){
+                if(!DOTween.IsTweening(transform)){
 
 				if(_transform.position.y!=Anexasdoem.cachedTrasnform.position.y){
 					if(_transform.position.y>Anexasdoem.cachedTrasnform.position.y){
@@ -900,7 +900,7 @@ public class Token : MonoBehaviour {
 
 		// Power-ups grow in from zero scale. AnimandoTween keeps them from being focused or killed
 		// until the grow finishes.
-		if((int)_tipo>=7){
+		if((int)_tipo>=(int)TipoToken.PowerUp01){
 			AnimandoTween=true;
 			tokenSprite.transform.localScale=new Vector3(0,0,1);
 			tokenSprite.transform.DOScale(Vector3.one,0.5f).SetEase(Ease.OutBack).OnComplete(()=>{AnimandoTween=false;});
@@ -1069,7 +1069,7 @@ public class Token : MonoBehaviour {
 
 	bool TemPowerUp(List<Token> tokensAMatar){
 		foreach(Token t in tokensAMatar){
-			if((int)t.Info.TipoToken>=7){
+			if((int)t.Info.TipoToken>=(int)TipoToken.PowerUp01){
 				return true;
 			}
 		}
@@ -1153,7 +1153,7 @@ public class Token : MonoBehaviour {
 
 		if(Aparecendo || (EmMovimento>0 && AnimandoTween)){ return false; }
 
-		if((int)Info.TipoToken>=7){
+		if((int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 			ExplodePowerUp();
 			return false;
 		}
@@ -1375,7 +1375,7 @@ public class Token : MonoBehaviour {
 		}
 		// An imp only takes over an idle, free plain token or power-up. It despawns that piece,
 		// and OnDespawned spawns the imp on its tile.
-		if(Info.TipoToken==TipoToken.Token || (int)Info.TipoToken>=7){
+		if(Info.TipoToken==TipoToken.Token || (int)Info.TipoToken>=(int)TipoToken.PowerUp01){
 			if(PodeFocar()){
 				SpawnAoMorrer="Imp";
 				Despawn();
