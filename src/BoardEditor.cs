@@ -372,7 +372,7 @@ public class BoardEditor : MonoBehaviour
     private void Update()
     {
         labelLevelName.text = Board.board.Info.Level == -1 ? "New" : Board.board.Info.Level.ToString();
-        btPrior.gameObject.SetActive(Main.main.player.SaveData.Level > 1);
+        btPrior.SetActive(Main.main.player.SaveData.Level > 1);
 
         LevelTokens.Update();
 
@@ -654,9 +654,9 @@ public class BoardEditor : MonoBehaviour
 
         // Next, Save and New are hidden until the board has been saved or a level loaded. Load and
         // SaveOk show them again.
-        btNext.gameObject.SetActive(false);
-        btSave.gameObject.SetActive(false);
-        btNew.gameObject.SetActive(false);
+        btNext.SetActive(false);
+        btSave.SetActive(false);
+        btNew.SetActive(false);
         Board.NewBoard();
         // Level -1 marks an unsaved board. Save uses it to send the user to Save As, and Play uses
         // it to refuse to start the level.
@@ -811,17 +811,17 @@ public class BoardEditor : MonoBehaviour
 
     public void Load()
     {
-        btNext.gameObject.SetActive(true);
-        btSave.gameObject.SetActive(true);
-        btNew.gameObject.SetActive(true);
+        btNext.SetActive(true);
+        btSave.SetActive(true);
+        btNew.SetActive(true);
         Dialogs.ShowDialog(formLoad, 0f, ShowDialogEffect.Fade);
     }
 
     public void SaveOk()
     {
-        btNext.gameObject.SetActive(true);
-        btSave.gameObject.SetActive(true);
-        btNew.gameObject.SetActive(true);
+        btNext.SetActive(true);
+        btSave.SetActive(true);
+        btNew.SetActive(true);
         // The player's current level is kept in step with the saved board, so that Next, Prior and
         // Play work from this level.
         Main.main.player.SaveData.Level = Board.board.Info.Level;

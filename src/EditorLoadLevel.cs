@@ -32,7 +32,7 @@ public class EditorLoadLevel : MonoBehaviour {
 		int _x = 20, _y = -20;
 		foreach (FileInfo _f in info) {
 			GameObject _bt = (GameObject)Instantiate(Resources.Load("Prefabs/btLoadLevel"));
-			_bt.transform.SetParent(this.Buttons.transform);
+			_bt.transform.SetParent(this.Buttons);
 			_bt.GetComponent<RectTransform>().localPosition = new Vector3(_x, _y, 0f);
 			_bt.GetComponent<RectTransform>().localScale = Vector3.one;
 			string _name = Path.GetFileNameWithoutExtension(_f.Name);

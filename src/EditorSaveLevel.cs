@@ -26,7 +26,7 @@ public class EditorSaveLevel : MonoBehaviour {
 		// unsaved level, black otherwise.
 		for (int i = 1; i <= 150; i++) {
 			GameObject _bt = (GameObject)Instantiate(Resources.Load("Prefabs/btSaveLevel"));
-			_bt.transform.SetParent(this.Buttons.transform);
+			_bt.transform.SetParent(this.Buttons);
 			_bt.GetComponent<RectTransform>().localPosition = new Vector3(_x, _y, 0f);
 			_bt.GetComponent<RectTransform>().localScale = Vector3.one;
 			// Builds the same padded name that Save writes, e.g. slot 9 checks "009.txt".

@@ -13,7 +13,7 @@ public class Level : MonoBehaviour
     {
 
 
-        btBackToEditor.gameObject.SetActive(BoardEditor.Running);
+        btBackToEditor.SetActive(BoardEditor.Running);
 
 
         // Loads the saved current level, then starts the board. The objective icons are built only
@@ -50,7 +50,7 @@ public class Level : MonoBehaviour
 
             if (Input.GetKeyDown("d"))
             {
-                btBackToEditor.gameObject.SetActive(!btBackToEditor.gameObject.activeSelf);
+                btBackToEditor.SetActive(!btBackToEditor.activeSelf);
                 Main.main.MainConfig.BuildVersion.gameObject.SetActive(btBackToEditor.activeSelf);
             }
 

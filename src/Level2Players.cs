@@ -12,7 +12,7 @@ public class Level2Players : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        btBackToEditor.gameObject.SetActive(BoardEditor.Running);
+        btBackToEditor.SetActive(BoardEditor.Running);
 
 
         // Two-player variant of the level loader. The board is shifted further left when the level
@@ -42,7 +42,7 @@ public class Level2Players : MonoBehaviour {
 
             if (Input.GetKeyDown("d"))
             {
-                btBackToEditor.gameObject.SetActive(!btBackToEditor.gameObject.activeSelf);
+                btBackToEditor.SetActive(!btBackToEditor.activeSelf);
                 Main.main.MainConfig.BuildVersion.gameObject.SetActive(btBackToEditor.activeSelf);
             }
 
