@@ -103,8 +103,7 @@ public class BoardSaveLoad {
 		this.Objetives = _board.Objectives;
 		this.LevelItems = _board.LevelItems;
 		this.BoardTabs = new List<BoardTabSave>();
-		BoardTab[,] _tabs = _board.Tabs;
-		foreach (BoardTab _tab in _tabs) {
+		foreach (BoardTab _tab in _board.Tabs) {
 			if (_tab.Visible) {
 				this.BoardTabs.Add(new BoardTabSave(_tab));
 			}
