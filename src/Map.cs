@@ -47,7 +47,7 @@ public class Map : MonoBehaviour
     }
     private void Start()
     {
-        Content.anchoredPosition = new Vector2(0f, (float)Main.main.player.SaveData.MapOffSet);
+        Content.anchoredPosition = new Vector2(0f, Main.main.player.SaveData.MapOffSet);
         Book.UpdateBook();
         // The dialogues start after 1 second, so they follow the fade in instead of showing over a
         // black screen.
