@@ -69,20 +69,20 @@ public class MapDialog : MonoBehaviour
 
         DialogDelay = 0;
 
-        bool ItsOK = false;
+        bool foundReadySpell = false;
 
         foreach (Spell spell in Main.main.player.SaveData.SpellList)
         {
             if (spell.isReady ())
             {
                 spell.Completed = true;
-                ItsOK = true;
+                foundReadySpell = true;
                 Main.main.StartCoroutine (ShowIngredientsAnimation (spell));
                 break;
             }
         }
 
-        if (!ItsOK)
+        if (!foundReadySpell)
             Main.main.StartCoroutine (ShowDialog (MapDialogs[0]));
 
         Dialogs.ShowDialog (GetComponent<Dialog> (), 0, ShowDialogEffect.Move);
@@ -103,7 +103,7 @@ public class MapDialog : MonoBehaviour
         DialogDelay = 1f;
         Main.main.SetBlockedUITickCount (1f);
 
-        int spellnumber = 1;
+        int ingredImageNumber = 1;
         Image IngredImage = null;
 
         Debug.Log (spell.Ingredients.Count + " Ingredients");
@@ -114,7 +114,7 @@ public class MapDialog : MonoBehaviour
             int Repete = Main.main.player.SaveData.UnlockedLevel >= 13 ? 2 : 1;
             while (Repete > 0)
             {
-                IngredImage = IngredImages[spellnumber - 1];
+                IngredImage = IngredImages[ingredImageNumber - 1];
                 IngredImage.gameObject.SetActive (true);
 
                 IngredImage.GetComponent<Image> ().sprite = Map.instance.BookPage.GetSprite (ingredient.Name);
@@ -130,7 +130,7 @@ public class MapDialog : MonoBehaviour
                     MasterAudio.PlaySound ("sfx_drop_ingredient");
                 });
                 DialogDelay += 0.5f;
-                spellnumber++;
+                ingredImageNumber++;
                 Repete--;
             }
         }
