@@ -119,21 +119,21 @@ public class Loading : MonoBehaviour
 		async.allowSceneActivation = false;
 
 
-		float _c = 0;
+		float shownProgress = 0;
 		// Async progress stops at 0.9 while allowSceneActivation is false, so the loop waits for
 		// 0.9 rather than 1.
-		while (_c < 0.9f)
+		while (shownProgress < 0.9f)
 		{
-			// _c climbs by 0.01 every 0.01 s and never passes progress, so the bar animates
+			// shownProgress climbs by 0.01 every 0.01 s and never passes progress, so the bar animates
 			// smoothly even when loading jumps ahead.
-			if (_c < async.progress)
+			if (shownProgress < async.progress)
 			{
-				_c += 0.01f;
+				shownProgress += 0.01f;
 			}
 
-			// Bar width runs from 10 at start to 10 + 468 * 1.0 = 478 when _c reaches 0.9; the
+			// Bar width runs from 10 at start to 10 + 468 * 1.0 = 478 when shownProgress reaches 0.9; the
 			// +0.1 offset makes the bar look full before activation.
-			FillBarr.sizeDelta = new Vector2(10 + 468 * (_c + 0.1f), FillBarr.sizeDelta.y);
+			FillBarr.sizeDelta = new Vector2(10 + 468 * (shownProgress + 0.1f), FillBarr.sizeDelta.y);
 			yield return new WaitForSeconds(0.01f);
 		}
 
