@@ -428,9 +428,9 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
         
         transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.2f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.InOutBounce);
         
-        var T = PoolManager.Pools["BoardItems"].Spawn("Lightning",ItemSprite.transform.position.Translate(10,-20,0), Quaternion.identity);
-        T.transform.DOMove(Fichas[Fichas.Count-1].transform.position, 0.05f).SetEase(Ease.InOutSine);
-        T.transform.DOMove(ItemSprite.transform.position.Translate(10,-20,0), 0.05f).SetEase(Ease.InOutSine).SetDelay(0.05f);
+        var bolt = PoolManager.Pools["BoardItems"].Spawn("Lightning",ItemSprite.transform.position.Translate(10,-20,0), Quaternion.identity);
+        bolt.transform.DOMove(Fichas[Fichas.Count-1].transform.position, 0.05f).SetEase(Ease.InOutSine);
+        bolt.transform.DOMove(ItemSprite.transform.position.Translate(10,-20,0), 0.05f).SetEase(Ease.InOutSine).SetDelay(0.05f);
 
         yield return new WaitForSeconds(0.1f);
 
@@ -440,7 +440,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
         {
             var ficha = Fichas[i];
             
-            T.transform.DOMove(ficha.transform.position, 0.05f).SetEase(Ease.InOutSine).OnComplete(() =>
+            bolt.transform.DOMove(ficha.transform.position, 0.05f).SetEase(Ease.InOutSine).OnComplete(() =>
             {
                 PoolManager.Pools["BoardItems"].Spawn("Smoke", ficha.transform.position.Translate(10,-20,0), Quaternion.identity);
                 ficha.transform.DOScale(new Vector3(0,0,1), 1.5f);
@@ -463,7 +463,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
         
         // The bolt is returned to the pool after a one-second wait. Despawning it sooner would cut
         // off the tweens still running on it.
-        PoolManager.Pools["BoardItems"].Despawn(T.transform);
+        PoolManager.Pools["BoardItems"].Despawn(bolt.transform);
     }
 
     private IEnumerator UseHammer()
@@ -536,8 +536,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
             ItemSpriteRect.transform.DOLocalRotate(new Vector3(0,0,30), 0.1f).SetLoops(2, LoopType.Yoyo);
             // One particle is spawned per target, starting at the wand tip converted from
             // interface to board coordinates. Each particle handles its own target through Mata.
-            var T = PoolManager.Pools["BoardItems"].Spawn("WandParticle", Board.board.InterfaceToBoardPos(ItemSprite.transform.position.Translate(-40,20,0)), Quaternion.identity).GetComponent<WandParticle>();
-            T.Mata(ficha);
+            PoolManager.Pools["BoardItems"].Spawn("WandParticle", Board.board.InterfaceToBoardPos(ItemSprite.transform.position.Translate(-40,20,0)), Quaternion.identity).GetComponent<WandParticle>().Mata(ficha);
         }
 
         Main.main.SetBlockedUITickCount(1f);
@@ -559,8 +558,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
         {
             // As with the wand, one particle per target starts at the torch, converted from
             // interface to board coordinates; each one burns the web of its own target in Mata.
-            var T = PoolManager.Pools["BoardItems"].Spawn("TorchParticle", Board.board.InterfaceToBoardPos(ItemSprite.transform.position), Quaternion.identity).GetComponent<TorchParticle>();
-            T.Mata(ficha);
+            PoolManager.Pools["BoardItems"].Spawn("TorchParticle", Board.board.InterfaceToBoardPos(ItemSprite.transform.position), Quaternion.identity).GetComponent<TorchParticle>().Mata(ficha);
         }
 
         BackToStartPosition();
