@@ -295,20 +295,20 @@ public class LevelInterface : MonoBehaviour
 				// overlay. Each hint below follows this pattern.
 				if (CheckNeedShowHelp(2, new string[] { "help_ingredients" }, 0, -120, () =>
 				{
-					foreach (var coin in Board.board.LevelItemsList)
+					foreach (var levelItem in Board.board.LevelItemsList)
 					{
-						coin.gameObject.layer = LayerMask.NameToLayer("Board");
-						foreach (var child in coin.transform.GetComponentsInChildren<Transform>())
+						levelItem.gameObject.layer = LayerMask.NameToLayer("Board");
+						foreach (var child in levelItem.transform.GetComponentsInChildren<Transform>())
 						{
 							child.gameObject.layer = LayerMask.NameToLayer("Board");
 						}
 					}
 				}))
 				{
-					foreach (var coin in Board.board.LevelItemsList)
+					foreach (var levelItem in Board.board.LevelItemsList)
 					{
-						coin.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-						foreach (var child in coin.transform.GetComponentsInChildren<Transform>())
+						levelItem.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+						foreach (var child in levelItem.transform.GetComponentsInChildren<Transform>())
 						{
 							child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
 						}
@@ -354,27 +354,27 @@ public class LevelInterface : MonoBehaviour
 			{
 				if (CheckNeedShowHelp(2, new string[] { "help_gate_1", "help_gate_2" }, 0, 200, () =>
 				{
-					foreach (Token child in Board.board.TokenList)
+					foreach (Token token in Board.board.TokenList)
 					{
-						if (child.Info.TipoToken == TipoToken.Gate)
+						if (token.Info.TipoToken == TipoToken.Gate)
 						{
-							child.gameObject.layer = LayerMask.NameToLayer("Board");
-							foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							token.gameObject.layer = LayerMask.NameToLayer("Board");
+							foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							{
-								child2.gameObject.layer = LayerMask.NameToLayer("Board");
+								child.gameObject.layer = LayerMask.NameToLayer("Board");
 							}
 						}
 					}
 				}))
 				{
-					foreach (Token child in Board.board.TokenList)
+					foreach (Token token in Board.board.TokenList)
 					{
-						if (child.Info.TipoToken == TipoToken.Gate)
+						if (token.Info.TipoToken == TipoToken.Gate)
 						{
-							child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-							foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+							foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							{
-								child2.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+								child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
 							}
 						}
 					}
@@ -382,13 +382,13 @@ public class LevelInterface : MonoBehaviour
 				}
 				if (Board.board.Statistics.Movements >= 5 && CheckNeedShowHelp(2, new string[] { "help_taskbar" }, 50, 0, () =>
 				{
-					foreach (var obj in LevelObjectives.instance.Objectives)
+					foreach (var objective in LevelObjectives.instance.Objectives)
 					{
 						// Objectives are moved back from CanvasFront into the left bar.
 						// SetAsLastSibling keeps them in their original order at the end of the
 						// layout.
-						obj.transform.SetParent(LeftBarLayout);
-						obj.transform.SetAsLastSibling();
+						objective.transform.SetParent(LeftBarLayout);
+						objective.transform.SetAsLastSibling();
 					}
 					ArrowHelp.transform.DOScale(new Vector3(0, 0, 1), 0.5f).OnComplete(() =>
 					{
@@ -406,9 +406,9 @@ public class LevelInterface : MonoBehaviour
 					ArrowHelp.transform.DOScale(new Vector3(-1, 1, 1) * 0.7142857f, 1);
 					ArrowHelp.gameObject.SetActive(true);
 
-					foreach (var obj in LevelObjectives.instance.Objectives)
+					foreach (var objective in LevelObjectives.instance.Objectives)
 					{
-						obj.transform.SetParent(CanvasFront);
+						objective.transform.SetParent(CanvasFront);
 					}
 					return;
 				}
@@ -443,27 +443,27 @@ public class LevelInterface : MonoBehaviour
 			{
 				if (CheckNeedShowHelp(2, new string[] { "help_web_1", "help_web_2" }, 0, 200, () =>
 				 {
-					 foreach (Token child in Board.board.TokenList)
+					 foreach (Token token in Board.board.TokenList)
 					 {
-						 if (child.PresoPattern == TabObstacle.Web)
+						 if (token.PresoPattern == TabObstacle.Web)
 						 {
-							 child.gameObject.layer = LayerMask.NameToLayer("Board");
-							 foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							 token.gameObject.layer = LayerMask.NameToLayer("Board");
+							 foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							 {
-								 child2.gameObject.layer = LayerMask.NameToLayer("Board");
+								 child.gameObject.layer = LayerMask.NameToLayer("Board");
 							 }
 						 }
 					 }
 				 }))
 				{
-					foreach (Token child in Board.board.TokenList)
+					foreach (Token token in Board.board.TokenList)
 					{
-						if (child.PresoPattern == TabObstacle.Web)
+						if (token.PresoPattern == TabObstacle.Web)
 						{
-							child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-							foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+							foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							{
-								child2.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+								child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
 							}
 						}
 					}
@@ -475,9 +475,9 @@ public class LevelInterface : MonoBehaviour
 			{
 				if (CheckNeedShowHelp(3, new string[] { "help_spider" }, 0, 100, () =>
 				 {
-					 foreach (Spider child in Spider.SpiderList)
+					 foreach (Spider spider in Spider.SpiderList)
 					 {
-						 child.gameObject.layer = LayerMask.NameToLayer("Board");
+						 spider.gameObject.layer = LayerMask.NameToLayer("Board");
 					 }
 					 ArrowHelp.transform.DOScale(new Vector3(0, 0, 1), 0.5f).OnComplete(() =>
 					 {
@@ -493,9 +493,9 @@ public class LevelInterface : MonoBehaviour
 					ArrowHelp.transform.DOScale(new Vector3(-1, 1, 1) * 0.7142857f, 1);
 					ArrowHelp.gameObject.SetActive(true);
 
-					foreach (Spider child in Spider.SpiderList)
+					foreach (Spider spider in Spider.SpiderList)
 					{
-						child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+						spider.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
 					}
 					return;
 				}
@@ -505,27 +505,27 @@ public class LevelInterface : MonoBehaviour
 			{
 				if (CheckNeedShowHelp(3, new string[] { "help_imp_1", "help_imp_2" }, 0, -190, () =>
 				{
-					foreach (Token child in Board.board.TokenList)
+					foreach (Token token in Board.board.TokenList)
 					{
-						if (child.Info.TipoToken == TipoToken.Imp)
+						if (token.Info.TipoToken == TipoToken.Imp)
 						{
-							child.gameObject.layer = LayerMask.NameToLayer("Board");
-							foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							token.gameObject.layer = LayerMask.NameToLayer("Board");
+							foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							{
-								child2.gameObject.layer = LayerMask.NameToLayer("Board");
+								child.gameObject.layer = LayerMask.NameToLayer("Board");
 							}
 						}
 					}
 				}))
 				{
-					foreach (Token child in Board.board.TokenList)
+					foreach (Token token in Board.board.TokenList)
 					{
-						if (child.Info.TipoToken == TipoToken.Imp)
+						if (token.Info.TipoToken == TipoToken.Imp)
 						{
-							child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-							foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+							foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							{
-								child2.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+								child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
 							}
 						}
 					}
@@ -537,27 +537,27 @@ public class LevelInterface : MonoBehaviour
 			{
 				if (CheckNeedShowHelp(3, new string[] { "help_stone_1", "help_stone_2" }, 0, 0, () =>
 				 {
-					 foreach (Token child in Board.board.TokenList)
+					 foreach (Token token in Board.board.TokenList)
 					 {
-						 if (child.Info.TipoToken == TipoToken.Rock)
+						 if (token.Info.TipoToken == TipoToken.Rock)
 						 {
-							 child.gameObject.layer = LayerMask.NameToLayer("Board");
-							 foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							 token.gameObject.layer = LayerMask.NameToLayer("Board");
+							 foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							 {
-								 child2.gameObject.layer = LayerMask.NameToLayer("Board");
+								 child.gameObject.layer = LayerMask.NameToLayer("Board");
 							 }
 						 }
 					 }
 				 }))
 				{
-					foreach (Token child in Board.board.TokenList)
+					foreach (Token token in Board.board.TokenList)
 					{
-						if (child.Info.TipoToken == TipoToken.Rock)
+						if (token.Info.TipoToken == TipoToken.Rock)
 						{
-							child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-							foreach (var child2 in child.transform.GetComponentsInChildren<Transform>())
+							token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+							foreach (var child in token.transform.GetComponentsInChildren<Transform>())
 							{
-								child2.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+								child.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
 							}
 						}
 					}
