@@ -93,10 +93,10 @@ public class LevelObjectives : MonoBehaviour
     {
         for (int i = 0; i < Objectives.Count; i++)
         {
-            LevelObjective _l = Objectives[i];
-            if (_l.Objective == _qual)
+            LevelObjective levelObjective = Objectives[i];
+            if (levelObjective.Objective == _qual)
             {
-                return _l;
+                return levelObjective;
             }
 
         }
@@ -115,11 +115,11 @@ public class LevelObjectives : MonoBehaviour
     {
         for (int i = 0; i < Objectives.Count; i++)
         {
-            LevelObjective _l = Objectives[i];
-            if (_l.ObjectiveType == ObjectiveType.LevelItem)
+            LevelObjective levelObjective = Objectives[i];
+            if (levelObjective.ObjectiveType == ObjectiveType.LevelItem)
             {
-                if (_l.ObjectiveItem.Item == Item)
-                    _l.ObjectiveItem.QtdeCompleted++;
+                if (levelObjective.ObjectiveItem.Item == Item)
+                    levelObjective.ObjectiveItem.QtdeCompleted++;
             }
 
         }

@@ -129,14 +129,14 @@ public class LevelScore : MonoBehaviour, IPointerExitHandler, IPointerEnterHandl
         }
     }
 
-    void ShowStar (Image star, Image star2)
+    void ShowStar (Image star, Image helpStar)
     {
         // Infinite yoyo loops; nothing in this class kills them.
         star.transform.parent.DOScale(new Vector3(1, 0.9f, 1), 0.5f).SetEase(Ease.InBack).SetLoops(-1, LoopType.Yoyo);
         star.transform.parent.DOLocalMoveY(3, 0.5f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo).SetRelative();
 
-        star2.transform.parent.DOScale(new Vector3(1, 0.9f, 1), 0.5f).SetEase(Ease.InBack).SetLoops(-1, LoopType.Yoyo);
-        star2.transform.parent.DOLocalMoveY(3, 0.5f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo).SetRelative();
+        helpStar.transform.parent.DOScale(new Vector3(1, 0.9f, 1), 0.5f).SetEase(Ease.InBack).SetLoops(-1, LoopType.Yoyo);
+        helpStar.transform.parent.DOLocalMoveY(3, 0.5f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo).SetRelative();
     }
 
     public void OnPointerEnter(PointerEventData eventData)
