@@ -93,7 +93,7 @@ public class MainMenu : MonoBehaviour {
         Main.main.SetBlockedUITickCount(2);
 
         if (!Main.main.MainConfig.LevelEditor) {
-            btLevelEditor.gameObject.SetActive(false);
+            btLevelEditor.SetActive(false);
         }
 
         btUnlockNow.gameObject.SetActive(false);

@@ -50,39 +50,39 @@ public class MainMenu_Players : MonoBehaviour
             player.isOn = false;
 
         int i = 1;
-        int q = 0;
+        int playerIndex = 0;
         foreach (var player in Main.main.SaveData.playerList)
         {
             // Slot numbers only advance on a match. A profile past the fifth slot is skipped, but
-            // q still counts so SelectedIndex keeps matching playerList.
-            var obj = Background.gameObject.transform.FindChild("Player" + i);
-            if (obj)
+            // playerIndex still counts so SelectedIndex keeps matching playerList.
+            var slot = Background.transform.FindChild("Player" + i);
+            if (slot)
             {
-                obj.transform.FindChild("ButtonLabel").GetComponent<TextMeshProUGUI>().text = player.SaveData.Name;
+                slot.FindChild("ButtonLabel").GetComponent<TextMeshProUGUI>().text = player.SaveData.Name;
                 // The active profile is matched by name, so two profiles with the same name would
                 // both be switched on.
                 if (Main.main.player != null)
                     if (player.SaveData.Name == Main.main.player.SaveData.Name)
                     {
-                        obj.GetComponent<Toggle>().isOn = true;
-                        SelectedIndex = q;
+                        slot.GetComponent<Toggle>().isOn = true;
+                        SelectedIndex = playerIndex;
                     }
                     else
                     {
-                        obj.GetComponent<Toggle>().isOn = false;
+                        slot.GetComponent<Toggle>().isOn = false;
                     }
-                obj.gameObject.GetComponent<Toggle>().interactable = true;
-                obj.gameObject.GetComponentInChildren<TextMeshProUGUI>().enabled = true;
+                slot.gameObject.GetComponent<Toggle>().interactable = true;
+                slot.gameObject.GetComponentInChildren<TextMeshProUGUI>().enabled = true;
                 i++;
             }
-            q++;
+            playerIndex++;
         }
         for (; i <= 5; i++)
         {
             // Assumes all five slot objects exist. A missing one throws here.
-            Background.gameObject.transform.FindChild("Player" + i).transform.gameObject.GetComponentInChildren<TextMeshProUGUI>().enabled = false;
-            Background.gameObject.transform.FindChild("Player" + i).transform.gameObject.GetComponent<Toggle>().interactable = false;
-            Background.gameObject.transform.FindChild("Player" + i).transform.gameObject.GetComponent<Toggle>().isOn = false;
+            Background.transform.FindChild("Player" + i).gameObject.GetComponentInChildren<TextMeshProUGUI>().enabled = false;
+            Background.transform.FindChild("Player" + i).gameObject.GetComponent<Toggle>().interactable = false;
+            Background.transform.FindChild("Player" + i).gameObject.GetComponent<Toggle>().isOn = false;
         }
 
         UpdateButtonStates();

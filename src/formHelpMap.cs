@@ -42,7 +42,7 @@ public class formHelpMap : MonoBehaviour
 
         if (ObjectToBringToFront != null)
         {
-            OldObjectToBringToFrontParent = ObjectToBringToFront.transform.parent;
+            OldObjectToBringToFrontParent = ObjectToBringToFront.parent;
             // Its original parent is kept in OldObjectToBringToFrontParent so CloseHelp can
             // restore it.
             ObjectToBringToFront.SetParent(transform.parent);
@@ -51,8 +51,8 @@ public class formHelpMap : MonoBehaviour
         if (ObjectToActivate != null)
         {
             ObjectToActivate.gameObject.SetActive(true);
-            ObjectToActivate.transform.localScale = new Vector3(0, 0, 1);
-            ObjectToActivate.transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
+            ObjectToActivate.localScale = new Vector3(0, 0, 1);
+            ObjectToActivate.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
         }
 
 
@@ -78,7 +78,7 @@ public class formHelpMap : MonoBehaviour
             ObjectToBringToFront.SetParent(OldObjectToBringToFrontParent);
 
         if (ObjectToActivate != null)
-            ObjectToActivate.transform.DOScale(new Vector3(0, 0, 1), 0.3f).SetEase(Ease.InBack).OnComplete(
+            ObjectToActivate.DOScale(new Vector3(0, 0, 1), 0.3f).SetEase(Ease.InBack).OnComplete(
                 () => { ObjectToActivate.gameObject.SetActive(false); });
         Dialogs.CloseDialog(gameObject);
     }

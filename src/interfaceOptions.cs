@@ -151,11 +151,11 @@ public class interfaceOptions : MonoBehaviour
     /// <summary>
     /// Looks the sprite up by asset name and returns null when SpriteFlags has none with that name.
     /// </summary>
-    private Sprite getFlagSprite(string sprite)
+    private Sprite getFlagSprite(string spriteName)
     {
         foreach (Sprite image in SpriteFlags)
         {
-            if (image.name == sprite)
+            if (image.name == spriteName)
             {
                 return image;
             }
@@ -374,7 +374,7 @@ public class interfaceOptions : MonoBehaviour
     public void Language()
     {
         LanguageGameObject.GetComponent<Image>().enabled = false;
-        LanguageGameObject.transform.localScale = new Vector3(0, 0, 1);
+        LanguageGameObject.localScale = new Vector3(0, 0, 1);
         LanguageGameObject.gameObject.SetActive(true);
         LanguageGameObject.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack).OnComplete(() =>
             {
