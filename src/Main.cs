@@ -131,9 +131,9 @@ public class Main : MonoBehaviour
 	/// <summary>
 	/// Only ever extends the block; a shorter request never cuts an existing one.
 	/// </summary>
-	public void SetBlockedUITickCount(float f)
+	public void SetBlockedUITickCount(float seconds)
 	{
-		if (f > BlockedUITickCount) BlockedUITickCount = f;
+		if (seconds > BlockedUITickCount) BlockedUITickCount = seconds;
 	}
 
 	private void OnApplicationFocus(bool focusStatus)

@@ -116,12 +116,12 @@ public class PlayerSaveData
     /// </summary>
     public SpellIngredient GetSpellIngredient(string name)
     {
-        foreach (Spell s in SpellList)
+        foreach (Spell spell in SpellList)
         {
-            foreach (SpellIngredient ss in s.Ingredients)
+            foreach (SpellIngredient ingredient in spell.Ingredients)
             {
-                if (ss.Name == name && ss.QtdeFound < ss.Qtde)
-                    return ss;
+                if (ingredient.Name == name && ingredient.QtdeFound < ingredient.Qtde)
+                    return ingredient;
             }
         }
         return null;

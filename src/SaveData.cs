@@ -57,16 +57,16 @@ public class SaveData
     /// </summary>
     public bool TemPlayer(string text)
     {
-        var _r = false;
+        var _found = false;
         foreach (var _player in playerList)
         {
             if (_player.SaveData.Name == text)
             {
-                _r = true;
+                _found = true;
                 break;
             }
         }
-        return _r;
+        return _found;
     }
 
 }
