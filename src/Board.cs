@@ -187,8 +187,8 @@ public class Board : MonoBehaviour
 
 			// Auto-shuffle needs all four at once: no check has passed for 2s, the board has been
 			// idle for 0.5s, no shuffle is running, and the level has been played for over 5s.
-			// These short-circuit left to right, so the token scan below runs only when every
-			// timer allows it.
+			// Like the imp check above, & evaluates all four, and the token scan below runs only
+			// when every timer allows it.
 			if ((CheckNoMoreMoves > 2)&(ParadoTickCount > 0.5f)& (!FazendoShuffle)&(Statistics.TimePlaying > 5))
 			{
 				// A token that is free to fall but is not settled means the board is still moving.
@@ -1293,15 +1293,13 @@ public class Board : MonoBehaviour
 	{
 		this.BoardCamera.enabled = true;
 
-		BoardTab Atab;
 		foreach (BoardTab tab in Tabs)
 		{
-			Atab = tab;
-			if (Atab.Visible | Atab.Border1 != "" | Atab.Border2 != "" | Atab.Quina1 | Atab.Quina2 | Atab.Quina3 | Atab.Quina4)
+			if (tab.Visible | tab.Border1 != "" | tab.Border2 != "" | tab.Quina1 | tab.Quina2 | tab.Quina3 | tab.Quina4)
 			{
 				// The fade delay grows with distance from cell (1, 7). For example, cell (4, 3) is
 				// sqrt(9+16)/10 = 0.5 away.
-				Atab.FadeIn(Vector2.Distance(new Vector2(Atab.Coluna, Atab.Linha), new Vector2(1, 7)) / 10);
+				tab.FadeIn(Vector2.Distance(new Vector2(tab.Coluna, tab.Linha), new Vector2(1, 7)) / 10);
 			}
 		}
 	}
@@ -1312,13 +1310,11 @@ public class Board : MonoBehaviour
 		// fades out.
 		Status = BoardStatus.bsNotCompleted;
 
-		BoardTab Atab;
 		foreach (BoardTab tab in Tabs)
 		{
-			Atab = tab;
-			if (Atab.Visible | Atab.Border1 != "" | Atab.Border2 != "" | Atab.Quina1 | Atab.Quina2 | Atab.Quina3 | Atab.Quina4)
+			if (tab.Visible | tab.Border1 != "" | tab.Border2 != "" | tab.Quina1 | tab.Quina2 | tab.Quina3 | tab.Quina4)
 			{
-				Atab.FadeOut(Vector2.Distance(new Vector2(Atab.Coluna, Atab.Linha), new Vector2(Info.TotalColunas, 7)) / 10);
+				tab.FadeOut(Vector2.Distance(new Vector2(tab.Coluna, tab.Linha), new Vector2(Info.TotalColunas, 7)) / 10);
 			}
 		}
 	}
