@@ -245,7 +245,7 @@ public static class GameHost
             else if (c is tk2dBaseSprite tk && tk.enabled && tk.CurrentSprite.name != "") info.Add("sprite=" + tk.CurrentSprite.name);
             else if (c is Button b && !b.interactable) info.Add("(disabled)");
             if (c is BoardTab bt) info.Add("col=" + bt.Coluna + " row=" + bt.Linha);
-            if (c is Token tok && tok.Anexasdoem != null) info.Add("col=" + tok.Anexasdoem.Coluna + " row=" + tok.Anexasdoem.Linha);
+            if (c is Token tok && tok.AnexadoEm != null) info.Add("col=" + tok.AnexadoEm.Coluna + " row=" + tok.AnexadoEm.Linha);
         }
         Out.WriteLine(new string(' ', depth * 2) + t.name + (info.Count > 0 ? " " + string.Join(" ", info) : ""));
         foreach (Transform c in t) Look(c, depth + 1);

@@ -1120,9 +1120,9 @@ public class Board : MonoBehaviour
 				continue;
 			}
 			//1 combinacao em linha
-			if ((TemAlgoLivraParaMover(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha))) && 
-				(Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 2, Token1.Anexasdoem.Linha), 
-					BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 3, Token1.Anexasdoem.Linha)
+			if ((TemAlgoLivraParaMover(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha))) && 
+				(Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 2, Token1.AnexadoEm.Linha), 
+					BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 3, Token1.AnexadoEm.Linha)
 				)))
 			{
 				if (!OnlyCheck)
@@ -1132,8 +1132,8 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha).PodeFocar(true)) 
-				&& (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha + 2))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha).PodeFocar(true)) 
+				&& (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha + 2))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1142,8 +1142,8 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha).PodeFocar(true))
-				&& (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha + 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha).PodeFocar(true))
+				&& (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha + 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1152,8 +1152,8 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha).PodeFocar(true)) &&
-				(Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha - 2))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha).PodeFocar(true)) &&
+				(Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha - 2))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1164,8 +1164,8 @@ public class Board : MonoBehaviour
 				
 			//==============
 
-			if ((TemAlgoLivraParaMover(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha))) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 2, Token1.Anexasdoem.Linha), 
-				BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 3, Token1.Anexasdoem.Linha))))
+			if ((TemAlgoLivraParaMover(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha))) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 2, Token1.AnexadoEm.Linha), 
+				BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 3, Token1.AnexadoEm.Linha))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1174,7 +1174,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha + 2))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha + 2))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1183,7 +1183,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha - 2))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha - 2))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1192,7 +1192,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha + 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha + 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1203,7 +1203,7 @@ public class Board : MonoBehaviour
 
 			//==============
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 2, Token1.Anexasdoem.Linha - 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 2, Token1.AnexadoEm.Linha - 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1212,7 +1212,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha - 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha - 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1221,7 +1221,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha - 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 2, Token1.Anexasdoem.Linha - 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha - 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 2, Token1.AnexadoEm.Linha - 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1230,7 +1230,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 2), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha - 3))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 2), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha - 3))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1240,7 +1240,7 @@ public class Board : MonoBehaviour
 			}
 			//=============
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 2, Token1.Anexasdoem.Linha + 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 2, Token1.AnexadoEm.Linha + 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1249,7 +1249,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna + 1, Token1.Anexasdoem.Linha + 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna + 1, Token1.AnexadoEm.Linha + 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1258,7 +1258,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 1, Token1.Anexasdoem.Linha + 1), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna - 2, Token1.Anexasdoem.Linha + 1))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 1, Token1.AnexadoEm.Linha + 1), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna - 2, Token1.AnexadoEm.Linha + 1))))
 			{
 				if (!OnlyCheck)
 				{
@@ -1267,7 +1267,7 @@ public class Board : MonoBehaviour
 				return true;
 			}
 				
-			if ((BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 2), BoardTokenInColunaLinha(Token1.Anexasdoem.Coluna, Token1.Anexasdoem.Linha + 3))))
+			if ((BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1) != null) && (BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 1).PodeFocar(true)) && (Token1.CombinaCom(BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 2), BoardTokenInColunaLinha(Token1.AnexadoEm.Coluna, Token1.AnexadoEm.Linha + 3))))
 			{
 				if (!OnlyCheck)
 				{

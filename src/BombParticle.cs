@@ -60,8 +60,8 @@ public class BombParticle : MonoBehaviour {
             if ( Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TabObstacle.None ) {
                 Token.Burn();
                 burned = true;
-            } else if ( Token.Anexasdoem != null ) {
-                if ( !Token.Anexasdoem.QuebraSeTiverAlgo() )
+            } else if ( Token.AnexadoEm != null ) {
+                if ( !Token.AnexadoEm.QuebraSeTiverAlgo() )
                     Token.Mata( 1f );
             }
 

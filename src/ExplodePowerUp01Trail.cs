@@ -28,7 +28,7 @@ public class ExplodePowerUp01Trail : MonoBehaviour
         // Blocks the target at once so other effects do not claim it while the trail is flying.
         TokenDestino.Blocked = true;
         // Path bends through a point 20 up and 5 left of the start before reaching the target tab.
-        transform.DOPath(new Vector3[] { Utils.Translate(transform.position, -5, 20, 0), TokenDestino.Anexasdoem.transform.position }, 0.4f, PathType.CatmullRom, PathMode.Full3D, 10, null).SetEase(Ease.InSine).OnComplete(KillToken);
+        transform.DOPath(new Vector3[] { Utils.Translate(transform.position, -5, 20, 0), TokenDestino.AnexadoEm.transform.position }, 0.4f, PathType.CatmullRom, PathMode.Full3D, 10, null).SetEase(Ease.InSine).OnComplete(KillToken);
     }
 
     public void KillToken ()

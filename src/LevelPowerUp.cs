@@ -480,12 +480,12 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
         
         foreach (var ficha in Fichas)
         {
-            if (ficha.Anexasdoem!=null)
+            if (ficha.AnexadoEm!=null)
             {
                 // Resetting NaoPodeChecarQuebraAgora to 0 before QuebraSeTiverAlgo lets the break
                 // check run straight away.
-                ficha.Anexasdoem.NaoPodeChecarQuebraAgora = 0f;
-                ficha.Anexasdoem.QuebraSeTiverAlgo();
+                ficha.AnexadoEm.NaoPodeChecarQuebraAgora = 0f;
+                ficha.AnexadoEm.QuebraSeTiverAlgo();
             }
         }
 

@@ -75,24 +75,24 @@ public class LevelPowerUpBar : MonoBehaviour {
                         if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.None) {
                             TokensAfetados.Add(TokenEmFoco);
                             if (ActivePowerUp.PowerUpSave.Level >= 2) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna - 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.None) {
                                     TokensAfetados.Add(otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna + 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.None) {
                                     TokensAfetados.Add(otherToken);
                                 }
                             }
                             if (ActivePowerUp.PowerUpSave.Level >= 3) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha - 1);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.None) {
                                     // The tile above goes to the front of the list and the one
                                     // below to the back, so the list runs top, centre, left,
                                     // right, bottom.
                                     TokensAfetados.Insert(0, otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha + 1);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.None) {
                                     TokensAfetados.Add(otherToken);
                                 }
@@ -106,21 +106,21 @@ public class LevelPowerUpBar : MonoBehaviour {
                         if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.Web) {
                             TokensAfetados.Add(TokenEmFoco);
                             if (ActivePowerUp.PowerUpSave.Level >= 2) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna - 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.Web) {
                                     TokensAfetados.Add(otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna + 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.Web) {
                                     TokensAfetados.Add(otherToken);
                                 }
                             }
                             if (ActivePowerUp.PowerUpSave.Level >= 3) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha - 1);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.Web) {
                                     TokensAfetados.Insert(0, otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha + 1);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Token && otherToken.PresoPattern == TabObstacle.Web) {
                                     TokensAfetados.Add(otherToken);
                                 }
@@ -132,21 +132,21 @@ public class LevelPowerUpBar : MonoBehaviour {
                         if (TokenEmFoco.Info.TipoToken == TipoToken.Imp) {
                             TokensAfetados.Add(TokenEmFoco);
                             if (ActivePowerUp.PowerUpSave.Level >= 2) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna - 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Imp) {
                                     TokensAfetados.Add(otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna + 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Imp) {
                                     TokensAfetados.Add(otherToken);
                                 }
                             }
                             if (ActivePowerUp.PowerUpSave.Level >= 3) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha - 1);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Imp) {
                                     TokensAfetados.Insert(0, otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha + 1);
                                 if (otherToken != null && otherToken.Info.TipoToken == TipoToken.Imp) {
                                     TokensAfetados.Add(otherToken);
                                 }
@@ -162,21 +162,21 @@ public class LevelPowerUpBar : MonoBehaviour {
                         if (TokenEmFoco.Info.TipoToken == TipoToken.Rock || TokenEmFoco.Info.TipoToken == TipoToken.Gate) {
                             TokensAfetados.Add(TokenEmFoco);
                             if (ActivePowerUp.PowerUpSave.Level >= 2) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna - 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && (otherToken.Info.TipoToken == TipoToken.Rock || otherToken.Info.TipoToken == TipoToken.Gate)) {
                                     TokensAfetados.Add(otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna + 1, TokenEmFoco.AnexadoEm.Linha);
                                 if (otherToken != null && (otherToken.Info.TipoToken == TipoToken.Rock || otherToken.Info.TipoToken == TipoToken.Gate)) {
                                     TokensAfetados.Add(otherToken);
                                 }
                             }
                             if (ActivePowerUp.PowerUpSave.Level >= 3) {
-                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                Token otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha - 1);
                                 if (otherToken != null && (otherToken.Info.TipoToken == TipoToken.Rock || otherToken.Info.TipoToken == TipoToken.Gate)) {
                                     TokensAfetados.Insert(0, otherToken);
                                 }
-                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1);
+                                otherToken = Board.board.BoardTokenInColunaLinha(TokenEmFoco.AnexadoEm.Coluna, TokenEmFoco.AnexadoEm.Linha + 1);
                                 if (otherToken != null && (otherToken.Info.TipoToken == TipoToken.Rock || otherToken.Info.TipoToken == TipoToken.Gate)) {
                                     TokensAfetados.Add(otherToken);
                                 }

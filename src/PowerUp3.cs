@@ -19,9 +19,9 @@ public class PowerUp3 : MonoBehaviour
         // Assumes every collider the rocket touches carries a Token.
         Token Token = other.GetComponent<Token>();
 
-        if (!Token.Morrendo && Token.Info.TipoToken != TipoToken.LevelItem && Token.Anexasdoem != UltimoMatou && !Token.Blocked)
+        if (!Token.Morrendo && Token.Info.TipoToken != TipoToken.LevelItem && Token.AnexadoEm != UltimoMatou && !Token.Blocked)
         {
-            UltimoMatou = Token.Anexasdoem;
+            UltimoMatou = Token.AnexadoEm;
 
             if (Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TabObstacle.None)
             {
@@ -35,7 +35,7 @@ public class PowerUp3 : MonoBehaviour
             }
             else
             {
-                if (!Token.Anexasdoem.QuebraSeTiverAlgo(0))
+                if (!Token.AnexadoEm.QuebraSeTiverAlgo(0))
                 {
                     Token.Mata(1, true);
                 }

@@ -57,7 +57,7 @@ public class Token : MonoBehaviour {
     /// differs from the new value, and the previous tile is remembered so OnDespawned can spawn a
     /// replacement there even after the link is gone.
     /// </summary>
-    public BoardTab Anexasdoem{
+    public BoardTab AnexadoEm{
 		get{ return _anexasdoem; }
 		set{
 			_lastanexasdoem = _anexasdoem;
@@ -127,15 +127,15 @@ public class Token : MonoBehaviour {
 		// Rockets leave right after spawning. They collect no Matches, so the area pass below only
 		// applies to PowerUp01, 02 and 04.
 		if(Info.TipoToken==TipoToken.PowerUp03A){
-			PowerUp3.Spawn(RockectDirection.Up,Anexasdoem);
-			PowerUp3.Spawn(RockectDirection.Down,Anexasdoem);
+			PowerUp3.Spawn(RockectDirection.Up,AnexadoEm);
+			PowerUp3.Spawn(RockectDirection.Down,AnexadoEm);
 			Morrendo=true;
 			MasterAudio.PlaySound("sfx_rocket");
 			return;
 		}
 		if(Info.TipoToken==TipoToken.PowerUp03B){
-			PowerUp3.Spawn(RockectDirection.Left,Anexasdoem);
-			PowerUp3.Spawn(RockectDirection.Right,Anexasdoem);
+			PowerUp3.Spawn(RockectDirection.Left,AnexadoEm);
+			PowerUp3.Spawn(RockectDirection.Right,AnexadoEm);
 			Morrendo=true;
 			MasterAudio.PlaySound("sfx_rocket");
 			return;
@@ -147,35 +147,35 @@ public class Token : MonoBehaviour {
 		case TipoToken.PowerUp01:
 			// PowerUp01 hits the four diagonal tiles at distance 1 and the four at distance 2, in
 			// an X shape. Off-board coordinates may add null entries, which the loop filters out.
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-2,Anexasdoem.Linha-2));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+2,Anexasdoem.Linha-2));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha-1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha-1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha+1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha+1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-2,Anexasdoem.Linha+2));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+2,Anexasdoem.Linha+2));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-2,AnexadoEm.Linha-2));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+2,AnexadoEm.Linha-2));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha-1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha-1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha+1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha+1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-2,AnexadoEm.Linha+2));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+2,AnexadoEm.Linha+2));
 			break;
 		case TipoToken.PowerUp02:
 			// PowerUp02 covers the 3x3 block centred on its own tile, so it includes itself.
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha-1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha+1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha-1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha+1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha-1));
-			Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha+1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha-1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha+1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha-1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha+1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha-1));
+			Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha+1));
 			break;
 		case TipoToken.PowerUp04:
 			// PowerUp04 clears its whole row and column. Columns run from 1 to TotalColunas, while
 			// rows start at 0.
 			for(int i=1;i<=Board.board.Info.TotalColunas;i++){
-				Matches.Add(Board.board.BoardTabinColunaLinha(i,Anexasdoem.Linha));
+				Matches.Add(Board.board.BoardTabinColunaLinha(i,AnexadoEm.Linha));
 			}
 			for(int i=0;i<=Board.board.Info.TotalLinhas-1;i++){
-				Matches.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna,i));
+				Matches.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna,i));
 			}
 			break;
 		}
@@ -205,10 +205,10 @@ public class Token : MonoBehaviour {
                     // Each direction has its own running delay, so a row or column clears outward
                     // in a wave. For example, the pieces to the right get delays of 0, 0.02, 0.04,
                     // and so on.
-                    if(Anexasdoem.Coluna<match.Coluna){ delay=delayRight; delayRight+=0.02f; } else
-					if(Anexasdoem.Coluna>match.Coluna){ delay=delayLeft; delayLeft+=0.01f; } else
-					if(Anexasdoem.Linha>match.Linha){ delay=delayUp; delayUp+=0.01f; } else
-					if(Anexasdoem.Linha<match.Linha){ delay=delayDown; delayDown+=0.01f; }
+                    if(AnexadoEm.Coluna<match.Coluna){ delay=delayRight; delayRight+=0.02f; } else
+					if(AnexadoEm.Coluna>match.Coluna){ delay=delayLeft; delayLeft+=0.01f; } else
+					if(AnexadoEm.Linha>match.Linha){ delay=delayUp; delayUp+=0.01f; } else
+					if(AnexadoEm.Linha<match.Linha){ delay=delayDown; delayDown+=0.01f; }
                     BombParticle bomb=PoolManager.Pools["BoardItems"].Spawn("BombParticle",transform.position,Quaternion.identity).GetComponent<BombParticle>();
                     bomb.Play(match.Token,delay);
                     match.Token.SetBlocked("ExplodePowerUp - PowerUp");
@@ -265,7 +265,7 @@ public class Token : MonoBehaviour {
 	/// </summary>
 	public IEnumerator KillToken(float _Delay,float Speed=1){
 		yield return new WaitForSeconds(_Delay);
-		if(!Anexasdoem.QuebraSeTiverAlgo())
+		if(!AnexadoEm.QuebraSeTiverAlgo())
 		if(Mata()){
 			transform.DOScale(new Vector3(0,0,1),0.5f*Speed);
 		}else{
@@ -311,10 +311,10 @@ public class Token : MonoBehaviour {
 	}
 
 	public void OnDespawned(){
-		// _lastanexasdoem is used first because Despawn clears Anexasdoem before the pool calls
+		// _lastanexasdoem is used first because Despawn clears AnexadoEm before the pool calls
 		// this. Without it there would be no tile to place the follow-up piece on.
 		BoardTab tile=_lastanexasdoem;
-		if(!tile) tile=Anexasdoem;
+		if(!tile) tile=AnexadoEm;
 
 		// SpawnAoMorrer names what replaces this piece. It holds either a power-up or Imp keyword,
 		// or otherwise a plain token sprite name that is passed to TrocaTipo.
@@ -340,11 +340,11 @@ public class Token : MonoBehaviour {
 			transform.DOScale(Vector3.one,0.5f).SetEase(Ease.InOutBounce);
 		}
 
-		if(Anexasdoem){
+		if(AnexadoEm){
             // When another piece already owns the tile, only the local field is cleared. Going
             // through the setter would null that other piece's tile link.
-            if(Anexasdoem.Token==this){
-                Anexasdoem=null;
+            if(AnexadoEm.Token==this){
+                AnexadoEm=null;
             }else{
                 _anexasdoem=null;
             }
@@ -414,7 +414,7 @@ public class Token : MonoBehaviour {
 				}
             }else{
 				if(T && T.Info.TipoToken==TipoToken.Token){
-					if(T.PresoPattern!=TabObstacle.None || (T.Anexasdoem && T.Anexasdoem.GoldTile>0)){
+					if(T.PresoPattern!=TabObstacle.None || (T.AnexadoEm && T.AnexadoEm.GoldTile>0)){
 						tokensPreso.Add(T);
 					}
 				}
@@ -507,19 +507,19 @@ public class Token : MonoBehaviour {
 
 		if(!Board.board.TokensSelecionados.Contains(this)){
 			Board.board.TokensSelecionados.Add(this);
-			Token T=Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna-1,Anexasdoem.Linha);
+			Token T=Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna-1,AnexadoEm.Linha);
 			if(T && T.TokenID==TokenID){
 				T.SelecionaVizinhos();
 			}
-			T=Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna+1,Anexasdoem.Linha);
+			T=Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna+1,AnexadoEm.Linha);
 			if(T && T.TokenID==TokenID){
 				T.SelecionaVizinhos();
 			}
-			T=Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha-1);
+			T=Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha-1);
 			if(T && T.TokenID==TokenID){
 				T.SelecionaVizinhos();
 			}
-			T=Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna,Anexasdoem.Linha+1);
+			T=Board.board.BoardTokenInColunaLinha(AnexadoEm.Coluna,AnexadoEm.Linha+1);
 			if(T && T.TokenID==TokenID){
 				T.SelecionaVizinhos();
 			}
@@ -542,12 +542,12 @@ public class Token : MonoBehaviour {
 		FazendoSwapCom=trocaCom;
 		trocaCom.FazendoSwapCom=this;
 
-		BoardTab otherTab=trocaCom.Anexasdoem;
-		BoardTab ownTab=Anexasdoem;
-		trocaCom.Anexasdoem=null;
-		Anexasdoem=null;
-		Anexasdoem=otherTab;
-		trocaCom.Anexasdoem=ownTab;
+		BoardTab otherTab=trocaCom.AnexadoEm;
+		BoardTab ownTab=AnexadoEm;
+		trocaCom.AnexadoEm=null;
+		AnexadoEm=null;
+		AnexadoEm=otherTab;
+		trocaCom.AnexadoEm=ownTab;
 		float time=0.2f;
 		if(!Voltando){
 			transform.DOMove(trocaCom.transform.position,time).OnComplete(()=>{
@@ -603,11 +603,11 @@ public class Token : MonoBehaviour {
 	}
 
 	private bool EstaDoLadinho(Token tokenSelecionado){
-		if(tokenSelecionado==null || !tokenSelecionado.Anexasdoem){ return false; }
-		return     (tokenSelecionado.Anexasdoem.Coluna==Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha==Anexasdoem.Linha-1)
-				|| (tokenSelecionado.Anexasdoem.Coluna==Anexasdoem.Coluna-1 && tokenSelecionado.Anexasdoem.Linha==Anexasdoem.Linha)
-				|| (tokenSelecionado.Anexasdoem.Coluna==Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha==Anexasdoem.Linha+1)
-				|| (tokenSelecionado.Anexasdoem.Coluna==Anexasdoem.Coluna+1 && tokenSelecionado.Anexasdoem.Linha==Anexasdoem.Linha);
+		if(tokenSelecionado==null || !tokenSelecionado.AnexadoEm){ return false; }
+		return     (tokenSelecionado.AnexadoEm.Coluna==AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha==AnexadoEm.Linha-1)
+				|| (tokenSelecionado.AnexadoEm.Coluna==AnexadoEm.Coluna-1 && tokenSelecionado.AnexadoEm.Linha==AnexadoEm.Linha)
+				|| (tokenSelecionado.AnexadoEm.Coluna==AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha==AnexadoEm.Linha+1)
+				|| (tokenSelecionado.AnexadoEm.Coluna==AnexadoEm.Coluna+1 && tokenSelecionado.AnexadoEm.Linha==AnexadoEm.Linha);
 	}
 
 	public bool PodeCombinar(){
@@ -618,7 +618,7 @@ public class Token : MonoBehaviour {
 	}
 
     public bool PodeFocar(bool _ChecagemCompleta=true){
-		bool ok=EmMovimento==0 && !Morrendo && Anexasdoem!=null && !Blocked && !Aparecendo && !AnimandoTween && !DOTween.IsTweening(transform);
+		bool ok=EmMovimento==0 && !Morrendo && AnexadoEm!=null && !Blocked && !Aparecendo && !AnimandoTween && !DOTween.IsTweening(transform);
 		if(_ChecagemCompleta){
 			ok=ok && (PresoPattern==TabObstacle.None && Info.PodeCair);
 		}
@@ -634,7 +634,7 @@ public class Token : MonoBehaviour {
 	/// up.
 	/// </summary>
 	public void FixedUpdate(){
-		if(!Anexasdoem){
+		if(!AnexadoEm){
 			DesanexadoTickCount+=Time.deltaTime;
 			if(DesanexadoTickCount>3){
 				Mata();
@@ -673,7 +673,7 @@ public class Token : MonoBehaviour {
             }
         }
 
-        _TokenSelecionadoEffect.enabled=Anexasdoem!=null && (Board.board.TokenSelecionado==this || Board.board.TokensSelecionados.Contains(this));
+        _TokenSelecionadoEffect.enabled=AnexadoEm!=null && (Board.board.TokenSelecionado==this || Board.board.TokensSelecionados.Contains(this));
 
         // Counter-rotates against the board transform so that pieces stay upright while the board
         // rotates. Rotation adds an extra spin.
@@ -711,10 +711,10 @@ public class Token : MonoBehaviour {
 	}
 
 	private bool ChegouNoFinalDaTela(){
-		if(!Anexasdoem) return false;
+		if(!AnexadoEm) return false;
 		bool OK=true;
-		for(int i=Anexasdoem.Linha+1;i<=Board.board.Info.TotalLinhas-1;i++){
-			if(Board.board.Tabs[Anexasdoem.Coluna,i].Visible){
+		for(int i=AnexadoEm.Linha+1;i<=Board.board.Info.TotalLinhas-1;i++){
+			if(Board.board.Tabs[AnexadoEm.Coluna,i].Visible){
 				OK=false;
 			}
 		}
@@ -723,8 +723,8 @@ public class Token : MonoBehaviour {
 
 	void Update () {
 
-		if(Anexasdoem!=null){
-			tokenSprite.color=new Color(tokenSprite.color.r,tokenSprite.color.g,tokenSprite.color.b,Anexasdoem.TabSprite.color.a*Alpha);
+		if(AnexadoEm!=null){
+			tokenSprite.color=new Color(tokenSprite.color.r,tokenSprite.color.g,tokenSprite.color.b,AnexadoEm.TabSprite.color.a*Alpha);
 			Web.color=tokenSprite.color;
 			ItemSprite.color=tokenSprite.color;
 			if(!Morrendo && !Blocked && !Aparecendo && !AnimandoTween){
@@ -786,15 +786,15 @@ public class Token : MonoBehaviour {
 			// Moves the piece toward its tile at QuedaSpeed, snapping when it overshoots. Moving
 			// upward uses a fixed 300 units per second and is capped at 30 above the tile. While a
 			// DOTween tween runs, the tween owns the position.
-			if(_transform.position.y!=Anexasdoem.cachedTrasnform.position.y  || _transform.position.x!=Anexasdoem.cachedTrasnform.position.x){
+			if(_transform.position.y!=AnexadoEm.cachedTrasnform.position.y  || _transform.position.x!=AnexadoEm.cachedTrasnform.position.x){
                 if(!DOTween.IsTweening(transform)){
 
-				if(_transform.position.y!=Anexasdoem.cachedTrasnform.position.y){
-					if(_transform.position.y>Anexasdoem.cachedTrasnform.position.y){
+				if(_transform.position.y!=AnexadoEm.cachedTrasnform.position.y){
+					if(_transform.position.y>AnexadoEm.cachedTrasnform.position.y){
 						_transform.Translate(new Vector3(0,-Time.deltaTime*Board.board.Configuration.QuedaSpeed,0));
 						Board.board.ParadoTickCount=0;
-						if(_transform.position.y<Anexasdoem.cachedTrasnform.position.y){
-							_transform.position=new Vector3(_transform.position.x,Anexasdoem.cachedTrasnform.position.y,_transform.position.z);
+						if(_transform.position.y<AnexadoEm.cachedTrasnform.position.y){
+							_transform.position=new Vector3(_transform.position.x,AnexadoEm.cachedTrasnform.position.y,_transform.position.z);
 							
 							if(Caindo){
 								NeedCheckPrecisaQuicar=4;
@@ -807,8 +807,8 @@ public class Token : MonoBehaviour {
 					}else{
 						_transform.Translate(new Vector3(0,Time.deltaTime*300,0));
 						Board.board.ParadoTickCount=0;
-						if(_transform.position.y>Anexasdoem.cachedTrasnform.position.y+30){
-							_transform.position=new Vector3(_transform.position.x,Anexasdoem.cachedTrasnform.position.y+30,_transform.position.z);
+						if(_transform.position.y>AnexadoEm.cachedTrasnform.position.y+30){
+							_transform.position=new Vector3(_transform.position.x,AnexadoEm.cachedTrasnform.position.y+30,_transform.position.z);
 						}
 					}
 					TempoParado=0;
@@ -816,19 +816,19 @@ public class Token : MonoBehaviour {
 
 				}
 
-				if(_transform.position.x!=Anexasdoem.cachedTrasnform.position.x){
-					if(_transform.position.x<Anexasdoem.cachedTrasnform.position.x){
+				if(_transform.position.x!=AnexadoEm.cachedTrasnform.position.x){
+					if(_transform.position.x<AnexadoEm.cachedTrasnform.position.x){
 						_transform.Translate(new Vector3(Time.deltaTime*Board.board.Configuration.QuedaSpeed,0,0));
 						Board.board.ParadoTickCount=0;
-						if(_transform.position.x>Anexasdoem.cachedTrasnform.position.x){
-							_transform.position=new Vector3(Anexasdoem.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
+						if(_transform.position.x>AnexadoEm.cachedTrasnform.position.x){
+							_transform.position=new Vector3(AnexadoEm.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
 						}
 
 					}else{
 						_transform.Translate(new Vector3(-Time.deltaTime*Board.board.Configuration.QuedaSpeed,0,0));
 						Board.board.ParadoTickCount=0;
-						if(_transform.position.x<Anexasdoem.cachedTrasnform.position.x){
-							_transform.position=new Vector3(Anexasdoem.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
+						if(_transform.position.x<AnexadoEm.cachedTrasnform.position.x){
+							_transform.position=new Vector3(AnexadoEm.cachedTrasnform.position.x,_transform.position.y,_transform.position.z);
 						}
 					}
 					EmMovimento=1;
@@ -847,9 +847,9 @@ public class Token : MonoBehaviour {
 	public void BeforeDespawn(bool CriaPowerUp=true,bool QuebraLaterais=true){
 		SetBlocked("BeforeDespawn");
 		Board.board.HintTickCount=0;
-		if(Info.TipoToken==TipoToken.Token && Anexasdoem){
-			if(Anexasdoem.GoldTile>0 || Anexasdoem.MetalTile>0){
-				Anexasdoem.KillSpecialTokenIfPossible(this);
+		if(Info.TipoToken==TipoToken.Token && AnexadoEm){
+			if(AnexadoEm.GoldTile>0 || AnexadoEm.MetalTile>0){
+				AnexadoEm.KillSpecialTokenIfPossible(this);
 			}
 			CheckObjectiveParticle();
 			JaQuebrouCoisasEmbaixo=true;
@@ -879,7 +879,7 @@ public class Token : MonoBehaviour {
 	public void Despawn(){
 		if(PoolManager.Pools["BoardItems"].IsSpawned(transform))
 		{
-			Anexasdoem=null;
+			AnexadoEm=null;
 			PathologicalGames.PoolManager.Pools["BoardItems"].Despawn(transform);
 		}
 	}
@@ -888,8 +888,8 @@ public class Token : MonoBehaviour {
 
         Info.Configure(_tipo);
         gameObject.transform.localScale=Vector3.one;
-        Anexasdoem=_startat;
-        transform.position=new Vector3(Anexasdoem.transform.position.x,Anexasdoem.transform.position.y,Anexasdoem.transform.position.z-10);
+        AnexadoEm=_startat;
+        transform.position=new Vector3(AnexadoEm.transform.position.x,AnexadoEm.transform.position.y,AnexadoEm.transform.position.z-10);
 
 
         TrocaTipo(Info.TokenSprite);
@@ -951,8 +951,8 @@ public class Token : MonoBehaviour {
     }
 
 	public void Desanexa(){
-        Anexasdoem.Token=null;
-        Anexasdoem=null;
+        AnexadoEm.Token=null;
+        AnexadoEm=null;
 	}
 
 	/// <summary>
@@ -1009,7 +1009,7 @@ public class Token : MonoBehaviour {
 				Token T1=TokensAMatar[i];
 				for(int a=0;a<TokensAMatar.Count;a++){
 					Token T2=TokensAMatar[a];
-					if(T2.Anexasdoem.Linha!=T1.Anexasdoem.Linha && T2.Anexasdoem.Coluna!=T1.Anexasdoem.Coluna){
+					if(T2.AnexadoEm.Linha!=T1.AnexadoEm.Linha && T2.AnexadoEm.Coluna!=T1.AnexadoEm.Coluna){
 						ConsegueFazerCruz=true;
 						break;
 					}
@@ -1026,7 +1026,7 @@ public class Token : MonoBehaviour {
 					// For a straight line of 5 or more, differing rows in the first two pieces
 					// mean the line is vertical, which gives PowerUp03A. A horizontal line gives
 					// PowerUp03B.
-					TokenKill.SpawnAoMorrer=TokensAMatar[0].Anexasdoem.Linha!=TokensAMatar[1].Anexasdoem.Linha?"PowerUp03A":"PowerUp03B";
+					TokenKill.SpawnAoMorrer=TokensAMatar[0].AnexadoEm.Linha!=TokensAMatar[1].AnexadoEm.Linha?"PowerUp03A":"PowerUp03B";
 				}else{
 					TokenKill.SpawnAoMorrer=tokenSprite.CurrentSprite.name;
 				}
@@ -1036,10 +1036,10 @@ public class Token : MonoBehaviour {
 			MasterAudio.PlaySound("sfx_generate_powerup");
 			// Score grows by 30 per piece beyond 3. For example, 5 pieces give 30+30*2=90 before
 			// the multiplier.
-			ScoreEffect.Spawn(TokensPontos+30*(TokensAMatar.Count-3),TokenBonus.Anexasdoem.transform.position,Board.board.Statistics.BonusMultiplier);
+			ScoreEffect.Spawn(TokensPontos+30*(TokensAMatar.Count-3),TokenBonus.AnexadoEm.transform.position,Board.board.Statistics.BonusMultiplier);
             Board.board.Statistics.AddBonusMultiplier();
 		}else{
-			ScoreEffect.Spawn(30+30*(TokensAMatar.Count-3),TokenBonus.Anexasdoem.transform.position,Board.board.Statistics.BonusMultiplier);
+			ScoreEffect.Spawn(30+30*(TokensAMatar.Count-3),TokenBonus.AnexadoEm.transform.position,Board.board.Statistics.BonusMultiplier);
             Board.board.Statistics.AddBonusMultiplier();
 			foreach(Token T in TokensAMatar){
 				T.KillMatch();
@@ -1053,17 +1053,17 @@ public class Token : MonoBehaviour {
 
 	void QuebraAnexadoLaterais(){
 		JaChecouLaterais=true;
-		if(Anexasdoem.Left){
-			Anexasdoem.Left.QuebraSeTiverAlgo(BlockedID);
+		if(AnexadoEm.Left){
+			AnexadoEm.Left.QuebraSeTiverAlgo(BlockedID);
 		}
-		if(Anexasdoem.Right){
-			Anexasdoem.Right.QuebraSeTiverAlgo(BlockedID);
+		if(AnexadoEm.Right){
+			AnexadoEm.Right.QuebraSeTiverAlgo(BlockedID);
 		}
-		if(Anexasdoem.Top){
-			Anexasdoem.Top.QuebraSeTiverAlgo(BlockedID);
+		if(AnexadoEm.Top){
+			AnexadoEm.Top.QuebraSeTiverAlgo(BlockedID);
 		}
-		if(Anexasdoem.Down){
-			Anexasdoem.Down.QuebraSeTiverAlgo(BlockedID);
+		if(AnexadoEm.Down){
+			AnexadoEm.Down.QuebraSeTiverAlgo(BlockedID);
 		}
 	}
 
@@ -1115,12 +1115,12 @@ public class Token : MonoBehaviour {
 		DOTween.ToAlpha(()=>tokenSprite.color,(x)=>tokenSprite.color=x,0f,0.4f);
 		QuebraAnexadoLaterais();
 		transform.DOScale(new Vector3(0,0,1),0.4f).OnComplete(()=>{ Mata(1f,false); }).SetEase(Ease.InBack);
-		Transform matchParticle=PoolManager.Pools["BoardItems"].Spawn("TokenMatchEffect",Anexasdoem.transform.position,Quaternion.identity);
+		Transform matchParticle=PoolManager.Pools["BoardItems"].Spawn("TokenMatchEffect",AnexadoEm.transform.position,Quaternion.identity);
 		matchParticle.GetComponent<Renderer>().sortingOrder=100;
 	}
 
 	public bool CheckPreso(){
-		if(!Anexasdoem) return false;
+		if(!AnexadoEm) return false;
 		if(PresoPattern!=TabObstacle.None){
 			if(PresoPattern==TabObstacle.Web){
 				PathologicalGames.PoolManager.Pools["BoardItems"].Spawn("web_break",transform.position,Quaternion.identity);
@@ -1179,13 +1179,13 @@ public class Token : MonoBehaviour {
 	}
 
 	public void MovePara(int coluna, int linha){
-		Anexasdoem=Board.board.Tabs[coluna,linha];
+		AnexadoEm=Board.board.Tabs[coluna,linha];
 		Board.board.Tabs[coluna,linha].Token=this;
-		transform.position=new Vector3(Anexasdoem.transform.position.x,Anexasdoem.transform.position.y,Anexasdoem.transform.position.z);
+		transform.position=new Vector3(AnexadoEm.transform.position.x,AnexadoEm.transform.position.y,AnexadoEm.transform.position.z);
 	}
 
 	public void Derruba(int Col, int Row){
-		Anexasdoem=Board.board.Tabs[Col,Row];
+		AnexadoEm=Board.board.Tabs[Col,Row];
 		Board.board.Tabs[Col,Row].Token=this;
 		NeedCheckPrecisaQuicar=0;
 		Board.board.CheckNoMoreMoves=0f;
@@ -1193,12 +1193,12 @@ public class Token : MonoBehaviour {
 	}
 
 	public void FazShuffleCom(Token token2){
-		if(!Anexasdoem||!token2.Anexasdoem){ return; }
+		if(!AnexadoEm||!token2.AnexadoEm){ return; }
 		FazendoShuffleCom=token2;
 		token2.FazendoShuffleCom=this;
 		// The integer division makes the per-column stagger zero for columns below 25, so most
 		// shuffles start after 1 second.
-		float time=1+Anexasdoem.Coluna/25;
+		float time=1+AnexadoEm.Coluna/25;
 		transform.DOScale(new Vector3(1.5f,1.5f,1.5f),1).SetDelay(time).SetEase(Ease.InOutSine).SetLoops(2,LoopType.Yoyo);
 		if(token2!=this){
 			token2.transform.DOScale(new Vector3(1.5f,1.5f,1.5f),1).SetDelay(time).SetEase(Ease.InOutSine).SetLoops(2,LoopType.Yoyo);
@@ -1226,8 +1226,8 @@ public class Token : MonoBehaviour {
 	}
 
 	public void TrocaPosicaoCom(Token _token){
-		BoardTab tabAlvoTemp=Anexasdoem;
-		BoardTab tabTargetTemp=_token.Anexasdoem;
+		BoardTab tabAlvoTemp=AnexadoEm;
+		BoardTab tabTargetTemp=_token.AnexadoEm;
 
 		// Both pieces are detached before either is reattached. If a target tile was taken in the
 		// meantime, the piece is destroyed instead of sharing the tile.
@@ -1235,13 +1235,13 @@ public class Token : MonoBehaviour {
 		FazendoShuffleCom.Desanexa();
 
 		if(tabTargetTemp.Token==null){
-			Anexasdoem=tabTargetTemp;
+			AnexadoEm=tabTargetTemp;
 		}else{
 			Extermina();	
 		}
 		
-		if (_token.Anexasdoem==null){
-			_token.Anexasdoem=tabAlvoTemp;
+		if (_token.AnexadoEm==null){
+			_token.AnexadoEm=tabAlvoTemp;
 		}else{
 			_token.Extermina();
 		}
@@ -1272,18 +1272,18 @@ public class Token : MonoBehaviour {
     }
 
 	public bool NaPosicaoAnexado(){
-		return _transform.position.x==Anexasdoem.cachedTrasnform.position.x && _transform.position.y==Anexasdoem.cachedTrasnform.position.y; 
+		return _transform.position.x==AnexadoEm.cachedTrasnform.position.x && _transform.position.y==AnexadoEm.cachedTrasnform.position.y; 
 	}
 
 	public void CheckCombinandoCom(){
 		CombinandoCom.Clear();
 		CombinandoComColuna.Clear();
 		CombinandoComLinha.Clear();
-		if(!Anexasdoem){ return; }
+		if(!AnexadoEm){ return; }
 
 		//TOKENS ANTES DELE
-		for(int col=Anexasdoem.Coluna-1;col>0;col--){
-            BoardTab tabAtual=Board.board.Tabs[col,Anexasdoem.Linha];
+		for(int col=AnexadoEm.Coluna-1;col>0;col--){
+            BoardTab tabAtual=Board.board.Tabs[col,AnexadoEm.Linha];
             if(tabAtual.TemAlgo() && tabAtual.Token.PodeCombinar() && tabAtual.Token.TokenID==TokenID){
                 CombinandoComColuna.Add(tabAtual.Token);
                 if(tabAtual.Token.Aparecendo) tabAtual.Token.Aparecendo=false;
@@ -1293,8 +1293,8 @@ public class Token : MonoBehaviour {
 		}
 
 		//TOKENS DEPOIS DELE
-		for(int col=Anexasdoem.Coluna+1;col<Board.board.Info.TotalColunas-1;col++){
-            BoardTab tabAtual=Board.board.Tabs[col,Anexasdoem.Linha];
+		for(int col=AnexadoEm.Coluna+1;col<Board.board.Info.TotalColunas-1;col++){
+            BoardTab tabAtual=Board.board.Tabs[col,AnexadoEm.Linha];
             if(tabAtual.TemAlgo() && tabAtual.Token.PodeCombinar() && tabAtual.Token.TokenID==TokenID){
                 CombinandoComColuna.Add(tabAtual.Token);
                 if(tabAtual.Token.Aparecendo) tabAtual.Token.Aparecendo=false;
@@ -1305,8 +1305,8 @@ public class Token : MonoBehaviour {
 
         if(CombinandoComColuna.Count<2) CombinandoComColuna.Clear();        
 
-		for(int lin=Anexasdoem.Linha-1;lin>0;lin--){
-            BoardTab tabAtual=Board.board.Tabs[Anexasdoem.Coluna,lin];
+		for(int lin=AnexadoEm.Linha-1;lin>0;lin--){
+            BoardTab tabAtual=Board.board.Tabs[AnexadoEm.Coluna,lin];
             if(tabAtual.TemAlgo() && tabAtual.Token.PodeCombinar() && tabAtual.Token.TokenID==TokenID){
                 CombinandoComLinha.Add(tabAtual.Token);
                 if(tabAtual.Token.Aparecendo) tabAtual.Token.Aparecendo=false;
@@ -1316,8 +1316,8 @@ public class Token : MonoBehaviour {
 		}
 
 		//TOKENS DEPOIS DELE
-		for(int lin=Anexasdoem.Linha+1;lin<Board.board.Info.TotalLinhas-1;lin++){
-            BoardTab tabAtual=Board.board.Tabs[Anexasdoem.Coluna,lin];
+		for(int lin=AnexadoEm.Linha+1;lin<Board.board.Info.TotalLinhas-1;lin++){
+            BoardTab tabAtual=Board.board.Tabs[AnexadoEm.Coluna,lin];
             if(tabAtual.TemAlgo() && tabAtual.Token.PodeCombinar() && tabAtual.Token.TokenID==TokenID){
                 CombinandoComLinha.Add(tabAtual.Token);
                  if(tabAtual.Token.Aparecendo) tabAtual.Token.Aparecendo=false;
@@ -1355,14 +1355,14 @@ public class Token : MonoBehaviour {
 		if(Morrendo){ return false; }
 		if(DOTween.IsTweening(transform)){ return false; }
 
-		if(  Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna,Anexasdoem.Linha-1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna,Anexasdoem.Linha+1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna-1,Anexasdoem.Linha)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna+1,Anexasdoem.Linha)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna-1,Anexasdoem.Linha-1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna-1,Anexasdoem.Linha+1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna+1,Anexasdoem.Linha-1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna+1,Anexasdoem.Linha+1)
+		if(  Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna,AnexadoEm.Linha-1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna,AnexadoEm.Linha+1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna-1,AnexadoEm.Linha)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna+1,AnexadoEm.Linha)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna-1,AnexadoEm.Linha-1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna-1,AnexadoEm.Linha+1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna+1,AnexadoEm.Linha-1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna+1,AnexadoEm.Linha+1)
 		){
 			return true;
 		}

@@ -125,11 +125,11 @@ public class LevelTests
     {
         var game = AtLevel(1, NoHelp);
         var (a, b) = Swap(false);
-        var (ca, ra) = (a.Anexasdoem.Coluna, a.Anexasdoem.Linha);
+        var (ca, ra) = (a.AnexadoEm.Coluna, a.AnexadoEm.Linha);
         int sounds = MasterAudio.Played.Count;
         game.Do("click " + a.name, "click " + b.name, "wait 1");
         Assert.Contains("sfx-wrong-move", Sounds(sounds));
-        Assert.Equal((ca, ra), (a.Anexasdoem.Coluna, a.Anexasdoem.Linha));
+        Assert.Equal((ca, ra), (a.AnexadoEm.Coluna, a.AnexadoEm.Linha));
         Assert.Equal(0, B.Statistics.Movements);
 
         (a, b) = Swap(true);
@@ -137,11 +137,11 @@ public class LevelTests
         Assert.Equal(1, B.Statistics.Movements);
         Assert.True(B.Statistics.Score >= 30);
         Assert.Contains("MovementsLeftLabel \"19\"", game.Do("look PanelMovements"));
-        Assert.Equal(56, B.TokenList.Count(t => t.Anexasdoem != null));
+        Assert.Equal(56, B.TokenList.Count(t => t.AnexadoEm != null));
 
         // A far token only becomes the selection.
         var c = Swap(false).Item1;
-        var far = B.TokenList.First(t => t.PodeFocar() && Math.Abs(t.Anexasdoem.Coluna - c.Anexasdoem.Coluna) + Math.Abs(t.Anexasdoem.Linha - c.Anexasdoem.Linha) > 2);
+        var far = B.TokenList.First(t => t.PodeFocar() && Math.Abs(t.AnexadoEm.Coluna - c.AnexadoEm.Coluna) + Math.Abs(t.AnexadoEm.Linha - c.AnexadoEm.Linha) > 2);
         game.Do("click " + c.name, "click " + far.name, "wait 1");
         Assert.Same(far, B.TokenSelecionado);
         Assert.Equal(1, B.Statistics.Movements);
@@ -157,7 +157,7 @@ public class LevelTests
         Assert.True(LevelInterface.instance.HintArrow.gameObject.activeSelf);
         // Colours in a pattern that leaves no move: every token's neighbours differ from it.
         foreach (var t in B.TokenList.Where(t => t.Info.TipoToken == TipoToken.Token))
-            t.TrocaTipo("token" + ((t.Anexasdoem.Coluna + 2 * t.Anexasdoem.Linha) % 5 + 1));
+            t.TrocaTipo("token" + ((t.AnexadoEm.Coluna + 2 * t.AnexadoEm.Linha) % 5 + 1));
         Assert.False(B.ShowHint(true));
         int sounds = MasterAudio.Played.Count;
         Assert.Contains("labelNoValidMoves", game.Do("wait 3", "look LevelCanvas"));

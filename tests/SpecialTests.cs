@@ -22,8 +22,8 @@ public class SpecialTests
     // column, which keeps the board from being shuffled; so only the lines a test makes are played.
     static void Calm()
     {
-        foreach (var t in B.TokenList.Where(t => t.Info.TipoToken == TipoToken.Token && t.Anexasdoem))
-            t.TrocaTipo("token" + ((t.Anexasdoem.Coluna + 2 * t.Anexasdoem.Linha) % 5 + 1));
+        foreach (var t in B.TokenList.Where(t => t.Info.TipoToken == TipoToken.Token && t.AnexadoEm))
+            t.TrocaTipo("token" + ((t.AnexadoEm.Coluna + 2 * t.AnexadoEm.Linha) % 5 + 1));
         int b = Bottom(7).Linha;
         foreach (var t in new[] { T(7, b), T(7, b - 1), T(6, b - 2) }) if (t && t.Info.TipoToken == TipoToken.Token) t.TrocaTipo("token8");
     }
@@ -40,7 +40,7 @@ public class SpecialTests
     // A line of three in row r from column c, completed from above its right end.
     static void Line(Game game, int c, int r) { Move(game, (c + 2, r - 1), (c + 2, r), (c, r), (c + 1, r)); }
 
-    static Token[] Of(TipoToken kind) { return B.TokenList.Where(t => t.Info.TipoToken == kind && t.Anexasdoem).ToArray(); }
+    static Token[] Of(TipoToken kind) { return B.TokenList.Where(t => t.Info.TipoToken == kind && t.AnexadoEm).ToArray(); }
     static Token Web(int c, int r)
     {
         var t = T(c, r);
@@ -63,16 +63,16 @@ public class SpecialTests
 
         // Four in a row: PowerUp01 on the line.
         Move(game, (4, 5), (4, 4), (2, 4), (3, 4), (5, 4));
-        var p = Of(TipoToken.PowerUp01).Single(t => t.Anexasdoem.Linha == 4);
+        var p = Of(TipoToken.PowerUp01).Single(t => t.AnexadoEm.Linha == 4);
         Assert.Equal("onboard_powerup_01", p.tokenSprite.CurrentSprite.name);
 
         // Five in a row: the rocket pair that flies along a row; five in a column: along a column.
         game.Do("open level", "wait 5");
         Move(game, (4, 3), (4, 2), (2, 2), (3, 2), (5, 2), (6, 2));
-        Assert.Contains(Of(TipoToken.PowerUp03B), t => t.Anexasdoem.Linha == 2);
+        Assert.Contains(Of(TipoToken.PowerUp03B), t => t.AnexadoEm.Linha == 2);
         game.Do("open level", "wait 5");
         Move(game, (5, 4), (4, 4), (4, 2), (4, 3), (4, 5), (4, 6));
-        Assert.Contains(Of(TipoToken.PowerUp03A), t => t.Anexasdoem.Coluna == 4);
+        Assert.Contains(Of(TipoToken.PowerUp03A), t => t.AnexadoEm.Coluna == 4);
 
         // An L or a T: PowerUp04 at its corner.
         game.Do("open level", "wait 5");
@@ -87,7 +87,7 @@ public class SpecialTests
         var game = At(5);
         Move(game, (4, 5), (4, 4), (2, 4), (3, 4), (5, 4));
         var p = Of(TipoToken.PowerUp01).Single();
-        int c = p.Anexasdoem.Coluna, r = p.Anexasdoem.Linha;
+        int c = p.AnexadoEm.Coluna, r = p.AnexadoEm.Linha;
         var hit = new[] { (-1, -1), (1, -1), (-1, 1), (1, 1), (-2, -2), (2, -2), (-2, 2), (2, 2) }.Select(d => Web(c + d.Item1, r + d.Item2)).Where(t => t).ToArray();
         var spared = new[] { Web(c + 1, r), Web(c, r + 1) };
         Assert.True(hit.Length >= 4);
@@ -103,8 +103,8 @@ public class SpecialTests
     {
         var game = At(5);
         Move(game, (5, 4), (4, 4), (4, 2), (4, 3), (4, 5), (4, 6));
-        var rocket = Of(TipoToken.PowerUp03A).Single(t => t.Anexasdoem.Coluna == 4);
-        int c = rocket.Anexasdoem.Coluna, r0 = rocket.Anexasdoem.Linha;
+        var rocket = Of(TipoToken.PowerUp03A).Single(t => t.AnexadoEm.Coluna == 4);
+        int c = rocket.AnexadoEm.Coluna, r0 = rocket.AnexadoEm.Linha;
         var column = Enumerable.Range(1, 8).Select(r => Web(c, r)).Where(t => t).ToArray();
         var beside = Enumerable.Range(1, 8).Select(r => Web(c + 1, r)).Where(t => t).ToArray();
         Assert.True(column.Length >= 6);
@@ -156,7 +156,7 @@ public class SpecialTests
         Assert.Equal(webs - 2, B.TotalCurrentWebs);
 
         // Webs over 70% of the free tokens: the evil forces win.
-        foreach (var t in B.TokenList.ToArray()) if (t.Anexasdoem) Web(t.Anexasdoem.Coluna, t.Anexasdoem.Linha);
+        foreach (var t in B.TokenList.ToArray()) if (t.AnexadoEm) Web(t.AnexadoEm.Coluna, t.AnexadoEm.Linha);
         var look = game.Do("wait 1", "look formEvilForces");
         Assert.Contains("formEvilForcesWeb", look);
         Assert.DoesNotContain("formEvilForcesImp", look);
@@ -202,7 +202,7 @@ public class SpecialTests
         Line(game, 3, 2);
         Assert.Equal(3, B.ImpList.Count);
         Assert.Equal(0, B.Objectives.Imp.QtdeCompleted);
-        var grown = B.ImpList.Select(i => i.Anexasdoem).Single(tab => !(tab.Linha == 7 && (tab.Coluna == 2 || tab.Coluna == 6)));
+        var grown = B.ImpList.Select(i => i.AnexadoEm).Single(tab => !(tab.Linha == 7 && (tab.Coluna == 2 || tab.Coluna == 6)));
         Assert.True(Math.Abs(grown.Linha - 7) <= 1);
 
         // The imp whose upper neighbour is free dies beside a line over it.
