@@ -68,7 +68,7 @@ public class LevelPowerUp : MonoBehaviour, IPointerDownHandler, IDragHandler, IB
 
         PowerUpSave = Main.main.player.GetPowerUpSave(PowerUp);
         PowerGlow.color = new Color(PowerGlow.color.r, PowerGlow.color.g, PowerGlow.color.b, 0f);
-        LevelPowerUpBar.instance.Help.transform.gameObject.SetActive(false);
+        LevelPowerUpBar.instance.Help.gameObject.SetActive(false);
         ControlLevelUnlock();
         // Update is called once here so the sprite, upgrade button and fill state are set before
         // the first rendered frame, not one frame late.

@@ -86,8 +86,8 @@ public class PayWall : MonoBehaviour
             PleaseWaitBlack.transform.parent.gameObject.SetActive(true);
             // The overlay pops in from zero scale over 0.5 seconds, then the dim fades to 0.8
             // alpha after a 0.5 second delay.
-            PleaseWaitBlack.transform.parent.transform.localScale = new Vector3(0, 0, 1);
-            PleaseWaitBlack.transform.parent.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
+            PleaseWaitBlack.transform.parent.localScale = new Vector3(0, 0, 1);
+            PleaseWaitBlack.transform.parent.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
             PleaseWaitBlack.color = new Color(0, 0, 0, 0);
             DOTween.ToAlpha(delegate () { return PleaseWaitBlack.color; }, delegate (Color x) { PleaseWaitBlack.color = x; }, 0.8f, 0.2f).SetDelay(0.5f).OnComplete(delegate ()
             {
@@ -108,8 +108,8 @@ public class PayWall : MonoBehaviour
     {
         PleaseWaitBlackLabel.text = LocalizationManager.GetTermTranslation("checkingpurchases");
         PleaseWaitBlack.transform.parent.gameObject.SetActive(true);
-        PleaseWaitBlack.transform.parent.transform.localScale = new Vector3(0, 0, 1);
-        PleaseWaitBlack.transform.parent.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
+        PleaseWaitBlack.transform.parent.localScale = new Vector3(0, 0, 1);
+        PleaseWaitBlack.transform.parent.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
         PleaseWaitBlack.color = new Color(0, 0, 0, 0);
         DOTween.ToAlpha(delegate () { return PleaseWaitBlack.color; }, delegate (Color x) { PleaseWaitBlack.color = x; }, 0.8f, 0.2f).SetDelay(0.5f).OnComplete(delegate ()
         {
@@ -149,7 +149,7 @@ public class PayWall : MonoBehaviour
         PleaseWaitBlackLabel.transform.DOScale(new Vector3(1.1f,1.1f,1.1f), 0.4f).SetLoops(4, LoopType.Yoyo).OnComplete(delegate ()
         {
             DOTween.ToAlpha(delegate () { return PleaseWaitBlack.color; }, delegate (Color x) { PleaseWaitBlack.color = x; }, 0, 0.2f).SetDelay(4f);
-            PleaseWaitBlack.transform.transform.DOScale(new Vector3(0, 0, 1), 0.5f).SetEase(Ease.InBack).SetDelay(4f);
+            PleaseWaitBlack.transform.DOScale(new Vector3(0, 0, 1), 0.5f).SetEase(Ease.InBack).SetDelay(4f);
         });
     }
     void OnPurchaseSucceededEvent(PurchaseEventArgs args)
@@ -180,7 +180,7 @@ public class PayWall : MonoBehaviour
         PleaseWaitBlackLabel.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.4f).SetLoops(4, LoopType.Yoyo).OnComplete(delegate ()
         {
             DOTween.ToAlpha(delegate () { return PleaseWaitBlack.color; }, delegate (Color x) { PleaseWaitBlack.color = x; }, 0, 0.2f).SetDelay(4f);
-            PleaseWaitBlack.transform.transform.DOScale(new Vector3(0, 0, 1), 0.5f).SetEase(Ease.InBack).SetDelay(4f).OnComplete(delegate ()
+            PleaseWaitBlack.transform.DOScale(new Vector3(0, 0, 1), 0.5f).SetEase(Ease.InBack).SetDelay(4f).OnComplete(delegate ()
             {
                 PleaseWaitBlack.gameObject.SetActive(false);
             });
