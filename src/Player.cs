@@ -50,12 +50,12 @@ public class Player
                 return p;
             }
         }
-        PowerUpSave s= new PowerUpSave();
-        s.PowerUp = powerUp;
+        PowerUpSave newPowerUp= new PowerUpSave();
+        newPowerUp.PowerUp = powerUp;
 
-        SaveData.PowerUp.Add(s);
+        SaveData.PowerUp.Add(newPowerUp);
 
-        return s;
+        return newPowerUp;
     }
 
 

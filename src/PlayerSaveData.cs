@@ -140,10 +140,10 @@ public class PlayerSaveData
                 return l;
             }
         }
-        LevelInfo i = new LevelInfo();
-        i.Level = _Level;
-        Levels.Add(i);
-        return i;
+        LevelInfo newLevel = new LevelInfo();
+        newLevel.Level = _Level;
+        Levels.Add(newLevel);
+        return newLevel;
     }
     /// <summary>
     /// Appends 15 spells without clearing, so calling it twice duplicates the list; spell_8 onward
